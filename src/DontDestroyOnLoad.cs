@@ -1,0 +1,21 @@
+using UnityEngine;
+
+/// <summary>
+/// Keeps this object alive across scene loads.
+/// </summary>
+public class DontDestroyOnLoad : MonoBehaviour
+{
+
+    void Awake()
+    {
+        DontDestroyOnLoad(transform.gameObject);
+    }
+    
+    void Start()
+    {
+    }
+    
+    void Update()
+    {
+    }
+}

@@ -1,0 +1,177 @@
+using System;
+using UnityEngine;
+using System.Xml;
+
+
+/// <summary>
+/// Static per-map settings read once from the "Tables/Maps" text asset into one struct per MAP_ID.
+/// </summary>
+public class MapTable
+{
+    //public enums
+    public enum MAP_ID
+    {
+        MAP_FREIJAS_BARN,
+        MAP_DESERT_HIDEOUT,
+        MAP_KODAMA_PORT,
+        /// <summary>
+        /// Must stay last: its value is the map count and sizes the settings array.
+        /// </summary>
+        COUNT
+    }
+
+    //static vars
+    private static TextAsset xmlData = null;
+    private static XmlDocument xmlDoc = null;
+    private static DataStruct[] myStruct = null;
+    public static bool initialized = false;
+
+    //public
+    public static int count = (int)MAP_ID.COUNT;
+
+    private struct DataStruct
+    {
+        public string thumbnail;
+        public string name;
+        public int unlockCoins;
+        public int unlockGems;
+        public int unlockBadge;
+        public int difficulty;
+        public int rewardBadge;
+        public int maxWave;
+        public string description;
+
+        public int offensiveSpawn;
+        public int defensiveSpawn;
+    }
+
+
+    public static void Initialize()
+    {
+        if (initialized)
+            return;
+
+        // Set before loading so GetPropertyValue below does not return "0" for every property.
+        initialized = true;
+
+        xmlData = Resources.Load("Tables/Maps") as TextAsset;
+
+        // If the asset is missing xmlDoc stays null and the first property read below throws.
+        if (xmlData != null)
+        {
+            //Load xml file
+            xmlDoc = new XmlDocument();
+            xmlDoc.LoadXml(xmlData.text);
+        }
+
+        count = (int)(MAP_ID.COUNT);
+
+        myStruct = new DataStruct[count];
+
+        // Each MAP_ID name must match an item id in the XML, and every property must exist, or
+        // SelectSingleNode returns null and InnerText throws.
+        for(int x = 0; x < count; ++x)
+        {
+            myStruct[x].thumbnail        = GetPropertyValue((MAP_ID)x, "THUMBNAIL");
+            myStruct[x].name             = GetPropertyValue((MAP_ID)x, "NAME");
+            // Convert.ToInt32 throws on non-numeric text; an empty property also fails here.
+            myStruct[x].unlockCoins      = Convert.ToInt32(GetPropertyValue((MAP_ID)x, "UNLOCK_COINS"));
+            myStruct[x].unlockGems       = Convert.ToInt32(GetPropertyValue((MAP_ID)x, "UNLOCK_GEMS"));
+            myStruct[x].unlockBadge      = Convert.ToInt32(GetPropertyValue((MAP_ID)x, "UNLOCK_BADGE"));
+            myStruct[x].difficulty       = Convert.ToInt32(GetPropertyValue((MAP_ID)x, "DIFFICULTY"));
+            myStruct[x].rewardBadge      = Convert.ToInt32(GetPropertyValue((MAP_ID)x, "REWARD_BADGE"));
+            myStruct[x].maxWave          = Convert.ToInt32(GetPropertyValue((MAP_ID)x, "MAX_WAVE"));
+            myStruct[x].offensiveSpawn   = Convert.ToInt32(GetPropertyValue((MAP_ID)x, "OFFENSIVE_SPAWN"));
+            myStruct[x].defensiveSpawn   = Convert.ToInt32(GetPropertyValue((MAP_ID)x, "DEFENSIVE_SPAWN"));
+            myStruct[x].description      = GetPropertyValue((MAP_ID)x, "DESCRIPTION");
+        }
+
+
+
+    }
+    /// <summary>
+    /// All getters index the array directly, so Initialize must run first and COUNT is not a valid
+    /// id.
+    /// </summary>
+    public static int GetOffensiveSpawnChance(MAP_ID id)
+    {
+        int value = myStruct[(int)id].offensiveSpawn;
+        return value;
+    }
+
+    public static int GetDefensiveSpawnChance(MAP_ID id)
+    {
+        int value = myStruct[(int)id].defensiveSpawn;
+        return value;
+    }
+
+    public static string GetDescription(MAP_ID id)
+    {
+        string value = myStruct[(int)id].description;
+        return value;
+    }
+
+    public static string GetThumbnailName(MAP_ID id)
+    {
+        string value = myStruct[(int)id].thumbnail;
+        return value;
+    }
+    public static string GetName(MAP_ID id)
+    {
+        string value = myStruct[(int)id].name;
+        return value;
+    }
+    public static int GetUnlockCoins(MAP_ID id)
+    {
+        int value = myStruct[(int)id].unlockCoins;
+        return value;
+    }
+    public static int GetUnlockGems(MAP_ID id)
+    {
+        int value = myStruct[(int)id].unlockGems;
+        return value;
+    }
+    public static int GetUnlockBadge(MAP_ID id)
+    {
+        int value = myStruct[(int)id].unlockBadge;
+        return value;
+    }
+    public static int GetDifficulty(MAP_ID id)
+    {
+        int value = myStruct[(int)id].difficulty;
+        return value;
+    }
+    public static int GetRewardBadge(MAP_ID id)
+    {
+        int value = myStruct[(int)id].rewardBadge;
+        return value;
+    }
+    public static int GetMaxWave(MAP_ID id)
+    {
+        int value = myStruct[(int)id].maxWave;
+        return value;
+    }
+
+
+    //Return properies for the specified id 
+    private static string GetPropertyValue(MAP_ID id, string propertyId)
+    {
+        // Only reached before Initialize sets the flag; numeric fields then parse as 0.
+        if(!initialized)
+            return "0";
+
+        // Both ids are spliced into the XPath, so they must not contain a quote.
+        string value = xmlDoc.SelectSingleNode("database/item[@id='"+id.ToString()+"']/property[@id='"+propertyId+"']").InnerText;
+        return value;
+ 
+    }
+
+
+
+
+
+
+
+
+
+}
