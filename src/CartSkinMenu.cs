@@ -81,7 +81,7 @@ public class CartSkinMenu : UIList
     {
         base.Update();
         
-        if(state == STATES.WARNING && Grid.dialogBox.GetValue() == UIDialogBox.VALUE.CLOSE)
+        if(state == STATES.WARNING && Grid.dialogBox.GetValue(true) == UIDialogBox.VALUE.CLOSE)
         {
             Grid.dialogBox.Hide();
             state = STATES.MENU;

@@ -7,7 +7,8 @@ public class Collideable : MonoBehaviour
     {
         DEFLECTS,
         ABSORBS,
-        IGNORE
+        IGNORE,
+        EXCHANGE
     }
     
     public int              life = 1;
@@ -48,12 +49,12 @@ public class Collideable : MonoBehaviour
         // Pooled effects are created once; realtime effects are created on each hit instead.
         if(prefabHitEffect != null && !spawnHitEffectRealtime)
         {
-            hitEffect = Grid.graveyard.CreateObject(prefabHitEffect);
+            hitEffect = Grid.graveyard.CreateObject(prefabHitEffect, false);
         }
         
         if(prefabDestroyEffect != null)
         {
-            destroyEffect = Grid.graveyard.CreateObject(prefabDestroyEffect);
+            destroyEffect = Grid.graveyard.CreateObject(prefabDestroyEffect, false);
         }
     }
 
@@ -86,7 +87,7 @@ public class Collideable : MonoBehaviour
             {
                 if(prefabHitEffect != null && spawnHitEffectRealtime)
                 {
-                    hitEffect = Grid.graveyard.CreateObject(prefabHitEffect);
+                    hitEffect = Grid.graveyard.CreateObject(prefabHitEffect, false);
                 }
                 
                 if(hitEffect != null)
@@ -118,7 +119,7 @@ public class Collideable : MonoBehaviour
                 life = Mathf.Clamp(life - 1, 0, life);
                 if(prefabHitEffect != null && spawnHitEffectRealtime)
                 {
-                    hitEffect = Grid.graveyard.CreateObject(prefabHitEffect);
+                    hitEffect = Grid.graveyard.CreateObject(prefabHitEffect, false);
                 }
                 
                 if(hitEffect != null)

@@ -1054,7 +1054,7 @@ public class Enemy : MonoBehaviour
 		{
 			statusBubble.AttackUpFlag = true;
 		}
-		else if(effect == ShamanTotemMagic.EffectType.Defense)
+		else if(effect == ShamanTotemMagic.EffectType.DefenseUp)
 		{
 			statusBubble.DefenseUpFlag = true;
 		}

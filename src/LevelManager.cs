@@ -636,7 +636,7 @@ public class LevelManager : MonoBehaviour
 			*                   MAP_BADGE
 			*************************************************************/
 			case Phase.MAP_BADGE:
-					UIRewardBox.VALUE value = Grid.rewardBox.GetValue();
+					UIRewardBox.VALUE value = Grid.rewardBox.GetValue(true);
 					if (value == UIRewardBox.VALUE.CLOSE)
 					{
 							Grid.rewardBox.Hide();
@@ -672,7 +672,7 @@ public class LevelManager : MonoBehaviour
 					// kept after an intermission.
 					if (WarRoom.mode == WarRoom.MODE.PLANNING)
 					{
-						GlobalData.PlayerStats.ResetMapProgress();
+						GlobalData.PlayerStats.ResetMapProgress(true);
 					}
 
 					GlobalData.StoreToSaveData();

@@ -56,7 +56,7 @@ public class PowerUp : MonoBehaviour {
         // parent and powerUpDataIndex must be set before Start, since the sprite is read from
         // parent's list.
         spriteRender.sprite = parent.powerUpList[powerUpDataIndex].inGame;
-        puffEffect = Grid.graveyard.CreateObject(prefabEffectPuff);
+        puffEffect = Grid.graveyard.CreateObject(prefabEffectPuff, false);
 
         powerUpChargeOrbCount = GameConstants.POWERUP_COLLECT_CHARGE_DEFAULT;
     }
@@ -137,7 +137,7 @@ public class PowerUp : MonoBehaviour {
         {
             // Only enemy shots cycle the power-up. The player's own shots pass through without
             // effect.
-            if (temp.owner == Projectile.OWNER.ENEMY)
+            if (temp.owner == GameConstants.Owner.ENEMY)
             {
                 animator.SetTrigger(ANIM_STRING_HIT);
                 SoundManager.PlaySfx(SoundManager.SfxIndex.ABSORB,audioSource);

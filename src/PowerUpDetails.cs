@@ -46,7 +46,7 @@ public class PowerUpDetails : MonoBehaviour
     public void RefreshDetails(PowerupData.POWERUP_ID id)
     {
         // None means nothing is selected, so the panel keeps its previous contents.
-        if (id == PowerupData.POWERUP_ID.None)
+        if (id == PowerupData.POWERUP_ID.NONE)
         {
             return;
         }

@@ -61,7 +61,3 @@ public abstract class SerializableDictionary<K, V> : ISerializationCallbackRecei
 public class StringIntDictionary : SerializableDictionary<String, int> { }
 [Serializable]
 public class GameObjectFloatDictionary : SerializableDictionary<GameObject, float> { }
-[Serializable]
-public class PowerupIDPrefabDictionary : SerializableDictionary<PowerupData.POWERUP_ID, GameObject> { }
-[Serializable]
-public class UpgradeCardIDPrefabDictionary : SerializableDictionary<UpgradeCardData.CARD_ID, GameObject> { }

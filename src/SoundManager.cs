@@ -55,6 +55,9 @@ public class SoundManager {
         SLOW_TIME,
         SWOOSH,
         CHARGE_UP,
+        STAR_BURST1,
+        STAR_BURST2,
+        STAR_BURST3,
         /// <summary>
         /// Must stay last: it sizes the clip array.
         /// </summary>
@@ -130,6 +133,9 @@ public class SoundManager {
         soundEffect[(int)SfxIndex.SLOW_TIME]          = Resources.Load("slow_time") as AudioClip; 
         soundEffect[(int)SfxIndex.SWOOSH]             = Resources.Load("swoosh") as AudioClip; 
         soundEffect[(int)SfxIndex.CHARGE_UP]          = Resources.Load("charge_up") as AudioClip; 
+        soundEffect[(int)SfxIndex.STAR_BURST1]        = Resources.Load("star_burst1") as AudioClip;
+        soundEffect[(int)SfxIndex.STAR_BURST2]        = Resources.Load("star_burst2") as AudioClip;
+        soundEffect[(int)SfxIndex.STAR_BURST3]        = Resources.Load("star_burst3") as AudioClip;
     }
 
 

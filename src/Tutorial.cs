@@ -190,7 +190,7 @@ public class Tutorial : MonoBehaviour
 	/// </summary>
 	public void OnWindowTapped()
 	{
-		if (this.tutorialData[this.activeEntry].dismissMechanism == TutorialData.DismissMechanism.TapWindow)
+		if (this.tutorialData[this.activeEntry].dismissMechanism == TutorialData.DismissMechanism.TapOnWindow)
 		{
 			this.EndTutorial();
 		}
@@ -784,9 +784,9 @@ public class Tutorial : MonoBehaviour
 			this.tutorialData[this.activeEntry].dismissMechanism = TutorialData.DismissMechanism.Notify;
 		}
 
-		bool hasNextIcon = this.tutorialData[this.activeEntry].dismissMechanism == TutorialData.DismissMechanism.TapWindow ? true : false;
-		string header = StringTable.StringById(this.tutorialData[this.activeEntry].header, (uint)0);
-		string message = StringTable.StringById(this.tutorialData[this.activeEntry].message, (uint)0);
+		bool hasNextIcon = this.tutorialData[this.activeEntry].dismissMechanism == TutorialData.DismissMechanism.TapOnWindow ? true : false;
+		string header = StringTable.StringById(this.tutorialData[this.activeEntry].header, 0);
+		string message = StringTable.StringById(this.tutorialData[this.activeEntry].message, 0);
 		Grid.gameAssistant.gameAssistantWindow.Show(header,
 										message,
 										this.OnWindowTapped,

@@ -15,6 +15,8 @@ public class UIPowerPanel : MonoBehaviour {
 
 	public void SetActivePower(int set)
 	{
+		activePower = set;
+		refreshHighlight = true;
 	}
 
     public int GetFreeSlot()

@@ -228,7 +228,7 @@ public class WarRoom : MonoBehaviour
             case STATES.WARNING:
             {
                 // The dialog only reports CLOSE; hiding it is left to this poll.
-                if (Grid.dialogBox.GetValue() == UIDialogBox.VALUE.CLOSE)
+                if (Grid.dialogBox.GetValue(true) == UIDialogBox.VALUE.CLOSE)
                 {
                     Grid.dialogBox.Hide();
                     GainFocus(STATES.WAR_ROOM);
