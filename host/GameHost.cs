@@ -48,7 +48,19 @@ public class GameHost
             {
                 case "wait": Engine.Run(Num(w[1])); return;
                 case "hold": Input.SetAxis(w[1], Num(w[2])); Engine.Step(); return;
-                case "press": Input.Press(w[1]); Engine.Step(); return;
+                case "press":
+                    // A press is one frame down, then one frame up, so two presses count as two.
+                    KeyCode key;
+                    if (Array.IndexOf(InputNames, w[1]) < 0 && Enum.TryParse(w[1], out key)) Input.PressKey(key);
+                    else Input.Press(w[1]);
+                    Engine.Step(); Engine.Step();
+                    return;
+                case "set":
+                    GameObject control = Find(w[1]);
+                    if (control == null) { Out.WriteLine("no such object: " + w[1]); return; }
+                    SetValue(control, string.Join(" ", w, 2, w.Length - 2));
+                    Engine.Step();
+                    return;
                 case "screen": Out.Write(Screen()); return;
                 case "quit": finished = true; return;
                 case "click": case "down": case "up": case "drag":
@@ -65,6 +77,25 @@ public class GameHost
         }
         catch (IndexOutOfRangeException) { Out.WriteLine("missing argument: " + line.Trim()); }
         catch (FormatException) { Out.WriteLine("not a number: " + line.Trim()); }
+        catch (ArgumentException e) { Out.WriteLine(e.Message); }
+    }
+
+    /// <summary>Sets a control's value as a person would: a slider, a toggle, a text field or a drop-down's option.</summary>
+    void SetValue(GameObject control, string value)
+    {
+        Slider slider = control.GetComponent<Slider>();
+        Toggle toggle = control.GetComponent<Toggle>();
+        InputField field = control.GetComponent<InputField>();
+        Dropdown dropdown = control.GetComponent<Dropdown>();
+        if (slider != null) slider.value = Num(value);
+        else if (toggle != null) toggle.isOn = value == "on" || value == "true" || value == "1";
+        else if (field != null) field.text = value;
+        else if (dropdown != null)
+        {
+            int index = dropdown.options.FindIndex(o => o.text == value);
+            dropdown.value = index >= 0 ? index : int.Parse(value);
+        }
+        else Out.WriteLine("not a control: " + control.name);
     }
 
     static float Num(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }

@@ -334,6 +334,7 @@ public static class LevelPrefabs
     {
         ProjectileSpawnAndDie p = Shot<ProjectileSpawnAndDie>("absorber_ball", 0, 99, 16, 3f);
         Build.Set(p, "duration", 6f);
+        p.prefabHitEffect = null;
         Hitbox(p.gameObject, 99, true);
         Build.Set(p.gameObject.AddComponent<JugglableObject>(), "owner", GameConstants.Owner.ENEMY);
         return Prefab(p.gameObject);

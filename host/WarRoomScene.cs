@@ -214,7 +214,11 @@ public static class WarRoomScene
         map.description = SharedUI.Loc("Description", w, "ID_BLANK");
         map.difficultyIcons = new List<Image>();
         SharedUI.Loc("DifficultyLabel", w, "ID_DIFFICULTY");
-        for (int i = 1; i <= 3; i++) map.difficultyIcons.Add(Img("Difficulty" + i, w));
+        for (int i = 1; i <= 3; i++)
+        {
+            map.difficultyIcons.Add(Img("Difficulty" + i, w));
+            global::Build.Label("Star", map.difficultyIcons[i - 1].gameObject, "*");
+        }
         map.crown = Img("Crown", w, false);
         map.bestScore = Field("BestScore", w, "ID_BEST_SCORE");
         map.bestWave = Field("BestWave", w, "ID_BEST_WAVE");

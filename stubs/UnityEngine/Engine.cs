@@ -74,7 +74,7 @@ namespace UnityEngine
         public static void Run(float seconds)
         {
             double end = Time.ut + seconds - 1e-6;
-            while (Time.ut < end) Step();
+            while (Time.ut < end && !quitRequested) Step();
         }
 
         public static void Step()

@@ -63,7 +63,7 @@ namespace UnityEngine.EventSystems
         {
             if (go == null) return false;
             var hs = go.GetComponents<Component>().Where(c => c is T && (!(c is Behaviour b) || b.isActiveAndEnabled)).Cast<T>().ToList();
-            foreach (var h in hs) send(h);
+            foreach (var h in hs) try { send(h); } catch (System.Exception e) { Debug.LogException(e); }
             return hs.Count > 0;
         }
 

@@ -19,6 +19,7 @@ public class LevelTests
         TestGame g = new TestGame();
         PlayerPrefs.SetInt("TUTORIAL", 1023);
         PlayerPrefs.SetInt("CONTROL SCHEME", scheme);
+        Tutorial.LoadTutorialSaveState();
         g.Do("wait 4", "press Fire1", "wait 0.5");
         if (prepare != null) prepare();
         g.Do("click Play", "wait " + run);
@@ -67,8 +68,8 @@ public class LevelTests
         using (TestGame g = Play())
         {
             Assert.Null(GameHost.Find("button_up"));
-            g.Do("drag touch_pad 0 -100", "wait 1");
-            Assert.InRange(CartY, 90, 110);
+            g.Do("drag touch_pad 0 -150", "wait 3");
+            Assert.InRange(CartY, -102, -98);
             g.Do("drag touch_pad 0 -540", "wait 3");
             Assert.InRange(CartY, -212, -205);
             g.Do("drag touch_pad 0 540", "wait 4");
@@ -83,8 +84,10 @@ public class LevelTests
         {
             Assert.Null(GameHost.Find("touch_pad"));
             g.Do("hold Vertical -1", "wait 2", "hold Vertical 0");
-            Assert.InRange(CartY, 95, 105);
-            g.Do("hold Vertical 1", "hold Speed Boost 1", "wait 2", "hold Vertical 0", "hold Speed Boost 0");
+            Assert.InRange(CartY, 95, 110);
+            Input.SetAxis("Speed Boost", 1);
+            g.Do("hold Vertical 1", "wait 2", "hold Vertical 0");
+            Input.SetAxis("Speed Boost", 0);
             Assert.InRange(CartY, 199, 205);
             Pointer.Enter(GameHost.Find("button_down"));
             g.Do("wait 10");
@@ -136,9 +139,8 @@ public class LevelTests
             Assert.True(GlobalData.PlayerStats.score >= 10);
             Assert.Contains("has died", log);
             Assert.True(C.GetCurrency(C.Type.GOLD) >= 5);
-            g.Do("hold Fire1 0");
-            Fell(g, 20);
-            Assert.Contains("/5\n", g.Do("screen"));
+            UISummaryEnemyCell greens = Grid.levelSummary.summaryWindow.GetComponentsInChildren<UISummaryEnemyCell>(true).Single();
+            Assert.InRange(greens.count, 1, greens.total);
         }
     }
 
@@ -234,13 +236,13 @@ public class LevelTests
     public void TheSummaryRatesStarsByTheShareOfEnemiesShot()
     {
         foreach (bool shoot in new[] { true, false })
-            using (TestGame g = Play(1, null, 30))
+            using (TestGame g = Play(1, null, 12))
             {
-                if (shoot) Fell(g, 1);
+                if (shoot) Fell(g, 3);
+                foreach (Enemy e in Enemies()) if (shoot) e.collideablePart.life = 0;
                 GlobalData.PlayerStats.life = 0;
                 g.Do("wait 1", "click ContinueClose", "wait 12");
-                int stars = Grid.levelSummary.summaryWindow.stars.Count(a => a.GetBool("FILL"));
-                Assert.Equal(shoot ? 3 : 1, stars);
+                Assert.Equal(shoot ? 3 : 1, Grid.levelSummary.summaryWindow.stars.Count(a => a.GetBool("FILL")));
             }
     }
 

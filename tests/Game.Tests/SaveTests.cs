@@ -61,6 +61,7 @@ public class SaveTests
             GlobalData.PlayerStats.currentWave = 7;
             GlobalData.PlayerStats.powerUp[0] = PowerupData.POWERUP_ID.FLAME_THROW;
             GlobalData.PlayerStats.powerCharges[0] = 9;
+            GlobalData.MapInfo.SetLockStatus(0, true);
             GlobalData.MapInfo.Unlock(2);
             GlobalData.MapInfo.SetBestScore(2, 5000);
             GlobalData.MapInfo.SetBestWave(2, 12);
@@ -84,6 +85,7 @@ public class SaveTests
             Assert.Equal(7, GlobalData.PlayerStats.currentWave);
             Assert.Equal(PowerupData.POWERUP_ID.FLAME_THROW, GlobalData.PlayerStats.powerUp[0]);
             Assert.Equal(9, GlobalData.PlayerStats.powerCharges[0]);
+            Assert.False(GlobalData.MapInfo.IsLocked(0));
             Assert.False(GlobalData.MapInfo.IsLocked(2));
             Assert.True(GlobalData.MapInfo.IsLocked(1));
             Assert.Equal(5000, GlobalData.MapInfo.GetBestScore(2));

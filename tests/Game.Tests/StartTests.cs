@@ -22,7 +22,7 @@ public class StartTests
     {
         using (TestGame g = new TestGame())
         {
-            g.Do("wait 4", "press Fire1", "wait 0.01");
+            g.Do("wait 4", "press Fire1");
             Assert.Equal("map1", Engine.activeScene);
             Assert.True(Grid.loadingScreen.screen.activeSelf);
         }

@@ -236,12 +236,12 @@ public class WarRoomTests
         using (TestGame g = Enter(() => { GlobalData.PlayerStats.life = 12; GlobalData.PlayerStats.stock = 20; }))
         {
             C.AddCurrency(C.Type.REPAIRKIT, 1);
-            g.Do("click Repair", "click Repair", "press Gamepad_RB");
+            g.Do("click Repair", "click Repair", "press Gamepad_RB", "wait 0.1");
             Assert.Contains("Armor\n15/30\nStock\n20/30\n", g.Screen());
             Assert.Equal(0, C.GetCurrency(C.Type.REPAIRKIT));
             C.AddCurrency(C.Type.STOCKCRATE, 2);
             g.Do("press Gamepad_RB", "wait 0.1", "click Restock");
-            Assert.Equal("x", GameHost.Find("Stock").GetComponent<Text>().text + " " + C.GetCurrency(C.Type.STOCKCRATE));
+            Assert.Contains("Armor\n15/30\nStock\n26/30\n", g.Screen());
         }
     }
 
