@@ -8,37 +8,22 @@ using C = GlobalData.Currencies;
 /// <summary>The save file, the settings kept in PlayerPrefs, and the debug menu that edits them.</summary>
 public class SaveTests
 {
-    /// <summary>A new run: the game's data in memory starts as a new process's does.</summary>
-    static TestGame Run(string path = null)
-    {
-        GlobalData.Reset();
-        return new TestGame(path);
-    }
-
-    static void Enter(string field, string text) { GameHost.Find(field).GetComponent<InputField>().text = text; }
-
-    static void Pick(string dropdown, string option)
-    {
-        Dropdown d = GameHost.Find(dropdown).GetComponent<Dropdown>();
-        d.value = d.options.FindIndex(o => o.text == option);
-    }
-
     [Fact]
     public void WhatThePlayerEarnedAndChoseIsSavedOnPlayAndBackAfterARestart()
     {
         string path;
-        using (TestGame first = Run())
+        using (TestGame first = new TestGame())
         {
             path = first.DataPath;
             PlayerPrefs.SetInt("TUTORIAL", 1);
             Tutorial.LoadTutorialSaveState();
             first.Do("wait 4", "press Fire1", "wait 0.5", "press Debug", "click GiveGold", "click GiveGem", "click DebugClose",
                 "click Settings", "wait 0.2");
-            GameHost.Find("Volume").GetComponent<Slider>().value = 0.4f;
+            first.Do("set Volume 0.4");
             first.Do("click VirtualPad", "click PauseClose", "wait 0.2", "click Play", "wait 0.1");
             Assert.Equal("map1", Engine.activeScene);
         }
-        using (TestGame g = Run(path))
+        using (TestGame g = new TestGame(path))
         {
             g.Do("wait 4", "press Fire1", "wait 0.5");
             Assert.Contains("Gold\n1000\nGems\n5\n", g.Screen());
@@ -51,7 +36,7 @@ public class SaveTests
     public void ASaveFileWrittenByOneRunIsReadByTheNext()
     {
         string path;
-        using (TestGame first = Run())
+        using (TestGame first = new TestGame())
         {
             path = first.DataPath;
             first.Do("wait 4");
@@ -76,7 +61,7 @@ public class SaveTests
             GlobalData.Settings.SetControlScheme(GlobalData.Settings.CONTROL_SCHEME.VIRTUAL_PAD);
             GlobalData.StoreToSaveData();
         }
-        using (TestGame g = Run(path))
+        using (TestGame g = new TestGame(path))
         {
             g.Do("wait 4");
             Assert.Equal(1234, C.GetCurrency(C.Type.GOLD));
@@ -107,15 +92,15 @@ public class SaveTests
     [Fact]
     public void TheDebugMenuSetsTheRunAndGrantsCurrencies()
     {
-        using (TestGame g = Run())
+        using (TestGame g = new TestGame())
         {
             g.Do("wait 4", "press Debug");
-            Pick("Powerup1", "FLAME_THROW");
-            Enter("Powerup1Amount", "4");
-            Pick("Powerup2", "HEAL");
-            Enter("Powerup2Amount", "6");
-            Enter("WaveCount", "8");
-            Enter("DifficultyModifier", "2");
+            g.Do("set Powerup1 FLAME_THROW");
+            g.Do("set Powerup1Amount 4");
+            g.Do("set Powerup2 HEAL");
+            g.Do("set Powerup2Amount 6");
+            g.Do("set WaveCount 8");
+            g.Do("set DifficultyModifier 2");
             GlobalData.UpgradeCardsInventory.UnlockUpgrade(UpgradeCardData.CARD_ID.ARMOR_PLUS_10);
             GlobalData.ActiveUpgrades.AssignUpgrade(0, UpgradeCardData.CARD_ID.ARMOR_PLUS_10);
             g.Do("click SetPowerup1", "click SetPowerup2", "click SetWave", "click SetDifficulty", "click GiveGold", "click GiveGold",
@@ -139,7 +124,7 @@ public class SaveTests
     [Fact]
     public void DeletingTheSaveDataReloadsTheTitleAndTheGameStartsAsNew()
     {
-        using (TestGame g = Run())
+        using (TestGame g = new TestGame())
         {
             g.Do("wait 4");
             C.AddCurrency(C.Type.GOLD, 500);
