@@ -176,8 +176,8 @@ public static class LevelScene
         slot.transform.position = screen;
         B.Set(slot, "prefabUIEffect", slotFlash);
         slot.hotKey = n == 1 ? UIPowerSlot.HOTKEY.POW_SLOT_1 : UIPowerSlot.HOTKEY.POW_SLOT_2;
-        slot.chargeText = B.Label("charges", slot.gameObject, "0");
         slot.icon = B.Make<Image>("icon", slot.gameObject, false);
+        slot.chargeText = B.Label("charges", slot.icon.gameObject, "0");
         slot.highlight = B.Make<Image>("highlight", slot.gameObject, false);
         B.Set(slot, "cooldown", B.Make<Image>("cooldown", slot.gameObject));
         B.Set(slot, "button", Pad("button_pow_" + n, slot.gameObject, screen, n == 1 ? VirtualButton.ButtonType.POW1 : VirtualButton.ButtonType.POW2));

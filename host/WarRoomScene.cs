@@ -31,11 +31,10 @@ public static class WarRoomScene
         Player(hub, room);
         SharedUI.Btn("Settings", hub, "ID_SETTINGS", room.OnClick_Settings);
 
-        // The customize menu comes first: a menu shown by the other's Submit must not read that same Submit.
-        GameObject customize = Menu("CustomizeMenu", hub, room, "customizeMenuList", "customizeMenu",
-            "Carts:ID_CARTS", "PowerUp:ID_POWERUPS", "Upgrades:ID_UPGRADES", "Back:Back");
         GameObject main = Menu("MainMenu", hub, room, "mainMenuList", "mainMenu",
             "Maps:ID_MAPS", "Market:ID_MARKET", "Customization:ID_CUSTOMIZE", "Gnomepedia:ID_GNOMEPEDIA", "Play:ID_PLAY");
+        Menu("CustomizeMenu", hub, room, "customizeMenuList", "customizeMenu",
+            "Carts:ID_CARTS", "PowerUp:ID_POWERUPS", "Upgrades:ID_UPGRADES", "Back:Back");
         room.buttonMapSelect = main.transform.Find("Maps").GetComponent<UIListItem>();
         global::Build.Set(room, "buttonPlay", main.transform.Find("Play").GetComponent<UIListItem>());
         room.textPlay = main.transform.Find("Play/Text").GetComponent<LocalizedText>();
@@ -74,7 +73,7 @@ public static class WarRoomScene
         return SharedUI.Btn(name, parent, label, onClick, active);
     }
 
-    /// <summary>A window (UIPanelAnimator, off when hidden) holding T, with a close button.</summary>
+    /// <summary>A window (UIPanelAnimator, off when hidden) with a header, holding T.</summary>
     static T Window<T>(string name, GameObject parent, string header) where T : Component
     {
         UIPanelAnimator panel = SharedUI.Window(name, parent);
@@ -125,12 +124,10 @@ public static class WarRoomScene
     /// <summary>A hub menu: a GenericList (confirmed by Submit) of items "Name:ID_LABEL", shown and hidden by a panel animator.</summary>
     static GameObject Menu(string name, GameObject hub, WarRoom room, string listField, string panelField, params string[] items)
     {
-        GameObject go = R(name, hub);
-        global::Build.Anim(go, SharedUI.PanelController());
-        UIPanelAnimator panel = go.AddComponent<UIPanelAnimator>();
-        global::Build.Set(panel, "deactivateWhenHidden", true);
-        global::Build.Set(panel, "entryAnimation", UIPanelAnimator.EntryAnimations.PopIn);
-        global::Build.Set(panel, "exitAnimation", UIPanelAnimator.ExitAnimations.PopOut);
+        UIPanelAnimator panel = SharedUI.Window(name, hub);
+        GameObject go = panel.gameObject;
+        go.SetActive(true);
+        go.AddComponent<RectTransform>();
         GenericList list = go.AddComponent<GenericList>();
         List(list, go, null, true);
         foreach (string item in items)
@@ -158,7 +155,6 @@ public static class WarRoomScene
         GameObject go = R(name, parent);
         T item = go.AddComponent<T>();
         global::Build.Set(item, "highlightImage", Img("Highlight", go, false).gameObject);
-        global::Build.Set(item, "cursorAnchor", R("CursorAnchor", go).GetComponent<RectTransform>());
         Text text = label != null && label.StartsWith("ID_") ? SharedUI.Loc("Text", go, label).textBox : global::Build.Label("Text", go, label ?? "");
         global::Build.Set(item, "text", text);
         global::Build.Set(item, "icon", Img("Icon", go));
@@ -189,7 +185,7 @@ public static class WarRoomScene
         MapSelectControls map = Window<MapSelectControls>("MapSelect", parent, "ID_SELECT_MAP");
         GameObject w = map.gameObject;
         Tutorials.Attach(w, Tutorial.TutorialGroup.GROUP_MAP_SELECT);
-        GameObject content = R("Maps", w);
+        GameObject content = R("MapStrip", w);
         global::Build.Set(map, "contentContainer", (RectTransform)content.transform);
         map.mapThumbnailList = new List<MapThumbnail>();
         for (int i = 0; i < (int)MapTable.MAP_ID.COUNT; i++)
@@ -382,10 +378,13 @@ public static class WarRoomScene
         ScrollRect scroll = Scroll("CartScroll", w, "CartItems", 1000, 300, out items);
         List(menu, items, scroll, true);
         global::Build.Set(menu, "panel", w.GetComponent<UIPanelAnimator>());
-        global::Build.Set(menu, "cartSkinListPrefab", CartSkinItem());
+        if (cartSkinItem == null) cartSkinItem = CartSkinItem();
+        global::Build.Set(menu, "cartSkinListPrefab", cartSkinItem);
         Btn("CloseCarts", w, "ID_CLOSE", menu.Hide);
         return menu;
     }
+
+    static GameObject cartSkinItem;
 
     /// <summary>The cart-skin list item prefab: name, prices, and one of unlock / equip / equipped.</summary>
     static GameObject CartSkinItem()

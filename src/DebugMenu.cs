@@ -120,7 +120,7 @@ public class DebugMenu : MonoBehaviour
     public void ClearCardInventory()
     {
         GlobalData.UpgradeCardsInventory.cardIdList.Clear();
-        GlobalData.ActiveUpgrades.cardIdList.Clear();
+        GlobalData.ActiveUpgrades.Initialize();
     }
     
     public void DeleteSaveData()

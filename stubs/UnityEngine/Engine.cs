@@ -124,10 +124,11 @@ namespace UnityEngine
 
         static Component[] Components() => all.ToArray().SelectMany(g => g.comps.ToArray()).ToArray();
 
+        // Behaviours turned on during the pass wait for the next frame's pass, as the engine's update lists do.
         static void Each(string method)
         {
-            foreach (var c in Components())
-                if (c is MonoBehaviour m && m.startCalled && m.live && !m.destroyed) Call(m, method);
+            foreach (var m in Components().OfType<MonoBehaviour>().Where(m => m.startCalled && m.live).ToList())
+                if (m.live && !m.destroyed) Call(m, method);
         }
 
         static void RunStarts()

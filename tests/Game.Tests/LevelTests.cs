@@ -32,10 +32,10 @@ public class LevelTests
     static int Shots() { return Engine.SceneObjects().Count(o => o.name == "bullet(Clone)" && o.activeInHierarchy); }
     static float Bar(string name) { return GameHost.Find(name).GetComponent<Image>().fillAmount; }
 
-    /// <summary>Fells every enemy on the field (as hits that take their last life) each second, for the given time.</summary>
+    /// <summary>Fells every enemy on the field (as hits that take their last life) each second, for the given time or until the wave ends.</summary>
     internal static void Fell(TestGame g, int seconds)
     {
-        for (int i = 0; i < seconds; i++)
+        for (int i = 0; i < seconds && Level.CurrentPhase == LevelManager.Phase.PLAY; i++)
         {
             foreach (Enemy e in Enemies()) e.collideablePart.life = 0;
             g.Do("wait 1");
@@ -151,12 +151,14 @@ public class LevelTests
         {
             Fell(g, 20);
             Assert.Equal(2, GlobalData.PlayerStats.currentWave);
+            g.Do("wait 5.1");
             Assert.Equal("2", GameHost.Find("wave_text").GetComponent<Text>().text);
+            Assert.Equal(LevelManager.Phase.WAIT, Level.CurrentPhase);
         }
         using (TestGame g = Play(1, () => GlobalData.PlayerStats.currentWave = 5))
         {
             Fell(g, 30);
-            Assert.Contains("Victory!", g.Screen());
+            Assert.Contains("Victory!", g.Do("wait 5.2", "screen"));
             g.Do("wait 8", "click SummaryNext", "wait 4");
             Assert.Equal("war_room", Engine.activeScene);
             Assert.Equal(WarRoom.MODE.INTERMISSION, WarRoom.mode);
@@ -172,7 +174,7 @@ public class LevelTests
         using (TestGame g = Play(1, () => GlobalData.PlayerStats.currentWave = 10))
         {
             Fell(g, 40);
-            Assert.Contains("Congratulations", g.Screen());
+            Assert.Contains("Congratulations", g.Do("wait 2.2", "screen"));
             Assert.Equal(1, GlobalData.PlayerStats.difficultyModifier);
             Assert.Equal(1, GlobalData.PlayerStats.currentWave);
             g.Do("click RewardClose", "wait 3");

@@ -112,11 +112,10 @@ public class SaveTests
             Assert.Equal(new long[] { 2000, 5, 50, 50, 1 },
                 new[] { C.Type.GOLD, C.Type.GEM, C.Type.REPAIRKIT, C.Type.STOCKCRATE, C.Type.MAP_BADGE }.Select(C.GetCurrency));
             Assert.Empty(GlobalData.UpgradeCardsInventory.cardIdList);
-            Assert.Empty(GlobalData.ActiveUpgrades.cardIdList);
+            Assert.All(GlobalData.ActiveUpgrades.cardIdList, id => Assert.Equal(UpgradeCardData.CARD_ID.NONE, id));
             g.Do("click DebugClose");
             Assert.Null(GameHost.Find("DebugWindow"));
-            Input.PressKey(KeyCode.Menu);
-            g.Do("wait 0.01");
+            g.Do("press Menu");
             Assert.NotNull(GameHost.Find("DebugWindow"));
         }
     }

@@ -11,7 +11,6 @@ public class TutorialTests
     /// <summary>A first run, up to the level's first tutorial window.</summary>
     static TestGame FirstLevel()
     {
-        GlobalData.Reset();
         TestGame g = new TestGame();
         g.Do("wait 4", "press Fire1", "wait 16");
         return g;
@@ -55,7 +54,6 @@ public class TutorialTests
             Assert.Equal(1 << (int)Tutorial.TutorialGroup.GROUP_CONTROLS, PlayerPrefs.GetInt("TUTORIAL"));
             Assert.False(LevelManager.IsPaused);
         }
-        GlobalData.Reset();
         using (TestGame g = new TestGame(path))
         {
             g.Do("wait 4", "press Fire1", "wait 3");
@@ -70,7 +68,6 @@ public class TutorialTests
     [Fact]
     public void ANotifyEntryIgnoresTapsAndEndsWhenItsNotifierFires()
     {
-        GlobalData.Reset();
         using (TestGame g = new TestGame())
         {
             PlayerPrefs.SetInt("TUTORIAL", 1);
