@@ -1,12 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
-using UnityEngine.UI;
 using E = GlobalData.Gnomepedia.EnemyType;
-using P = PowerupData.POWERUP_ID;
-using C = UpgradeCardData.CARD_ID;
-
 
 /// <summary>The enemies of every kind with their parachutes, shots, pets and the structures the builders raise.</summary>
 public static partial class LevelPrefabs

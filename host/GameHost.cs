@@ -47,7 +47,7 @@ public class GameHost
             switch (w[0])
             {
                 case "wait": Engine.Run(Num(w[1])); return;
-                case "hold": Input.SetAxis(w[1], Num(w[2])); Engine.Step(); return;
+                case "hold": Input.SetAxis(string.Join(" ", w, 1, w.Length - 2), Num(w[w.Length - 1])); Engine.Step(); return;
                 case "press":
                     // A press is one frame down, then one frame up, so two presses count as two.
                     KeyCode key;
@@ -67,8 +67,8 @@ public class GameHost
                     GameObject target = Find(w[1]);
                     if (target == null) { Out.WriteLine("no such object: " + w[1]); return; }
                     if (w[0] == "click") Pointer.Click(target);
-                    else if (w[0] == "down") Pointer.Down(target);
-                    else if (w[0] == "up") Pointer.Up(target);
+                    else if (w[0] == "down") { Pointer.Enter(target); Pointer.Down(target); }
+                    else if (w[0] == "up") { Pointer.Up(target); Pointer.Exit(target); }
                     else Pointer.Drag(target, new Vector2(Num(w[2]), Num(w[3])));
                     Engine.Step();
                     return;

@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
-using UnityEngine.UI;
 using E = GlobalData.Gnomepedia.EnemyType;
-using P = PowerupData.POWERUP_ID;
-using C = UpgradeCardData.CARD_ID;
 
 /// <summary>
 /// The prefabs the game instantiates, made in code: one Background per map (the field, barn and enemy
@@ -67,7 +64,8 @@ public static partial class LevelPrefabs
 
     /// <summary>
     /// The title's demo waves: the first map's field under parent, its enemy managers in demo mode
-    /// (no score, theft or summary), for Titlescreen.enemyManager. Call after Fill.
+    /// (no score, theft or summary), for Titlescreen.enemyManager. The scene's camera must frame the
+    /// level's field (orthographicSize 360), or the enemies count as off screen at once.
     /// </summary>
     public static List<EnemyManager> Demo(Transform parent)
     {

@@ -1,12 +1,7 @@
-using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
-using UnityEngine.UI;
-using E = GlobalData.Gnomepedia.EnemyType;
 using P = PowerupData.POWERUP_ID;
 using C = UpgradeCardData.CARD_ID;
-
 
 /// <summary>The power-up drop, its charge orbs, the prefab of each power-up and the upgrade cards that act in the level.</summary>
 public static partial class LevelPrefabs
@@ -148,4 +143,5 @@ public static partial class LevelPrefabs
         Build.Set(s, "triggerCriteria", criteria);
         Build.Set(s, "triggerValue", below);
         return Prefab(s.gameObject);
-    }}
+    }
+}

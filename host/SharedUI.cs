@@ -10,13 +10,15 @@ using UnityEngine.UI;
 /// </summary>
 public static class SharedUI
 {
-    /// <summary>The main camera (its AudioSource names the scene's music) and an EventSystem.</summary>
+    /// <summary>The main camera (its AudioSource names the scene's music) and an EventSystem moved by the UI axes.</summary>
     public static Camera CameraAndEvents(string music)
     {
         GameObject cam = Build.Go("Main Camera", (Transform)null, true, "MainCamera");
         Camera camera = cam.AddComponent<Camera>();
         cam.AddComponent<AudioSource>().clip = new AudioClip { name = music };
-        Build.Make<EventSystem>("EventSystem");
+        EventSystem events = Build.Make<EventSystem>("EventSystem");
+        events.horizontalAxis = "HorizontalUI";
+        events.verticalAxis = "VerticalUI";
         return camera;
     }
 
@@ -134,6 +136,8 @@ public static class SharedUI
         menu.buttonBack = Btn("PauseBack", w, "Back", menu.SwitchToMain, false).gameObject;
         menu.buttonClose = Btn("PauseClose", w, "ID_CLOSE", menu.Close).gameObject;
         menu.buttonQuit = Btn("PauseQuit", w, "ID_QUIT", menu.AskQuit).gameObject;
+        int row = 0;
+        foreach (Selectable s in w.GetComponentsInChildren<Selectable>(true)) s.transform.localPosition = new Vector3(0, -60 * row++);
     }
 
     /// <summary>One of the two control-scheme toggles; turning one on turns the other off (a toggle group's work).</summary>

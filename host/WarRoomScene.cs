@@ -191,6 +191,7 @@ public static class WarRoomScene
         for (int i = 0; i < (int)MapTable.MAP_ID.COUNT; i++)
         {
             GameObject t = R(((MapTable.MAP_ID)i).ToString(), content);
+            t.transform.localPosition = new Vector3(330 * i, 100);
             Button button = t.AddComponent<Button>();
             MapThumbnail thumb = t.AddComponent<MapThumbnail>();
             thumb.mapId = (MapTable.MAP_ID)i;
@@ -223,12 +224,14 @@ public static class WarRoomScene
         global::Build.Set(map, "offensiveSpawnChanceModifier", global::Build.Label("OffensiveSpawnModifier", w));
         global::Build.Set(map, "defensiveSpawnChance", Field("DefensiveSpawn", w, "ID_DEFENSIVE"));
         global::Build.Set(map, "defensiveSpawnChanceModifier", global::Build.Label("DefensiveSpawnModifier", w));
-        Btn("PreviousMap", w, "<", map.OnClick_PrevMap);
-        Btn("NextMap", w, ">", map.OnClick_NextMap);
+        Btn("PreviousMap", w, "<", map.OnClick_PrevMap).transform.localPosition = new Vector3(-200, -200);
+        Btn("NextMap", w, ">", map.OnClick_NextMap).transform.localPosition = new Vector3(200, -200);
         Button confirm = Btn("ConfirmMap", w, "ID_CONFIRM", map.OnClick_ConfirmMap);
+        confirm.transform.localPosition = new Vector3(0, -200);
+        global::Build.Set(w.GetComponent<UIPanelAnimator>(), "firstSelectedObject", confirm.gameObject);
         global::Build.Set(map, "selectButtonTextPC", confirm.GetComponentInChildren<LocalizedText>(true));
         global::Build.Set(map, "selectButtonTextGamepad", SharedUI.Loc("ConfirmHint", w, "ID_CONFIRM"));
-        Btn("CloseMaps", w, "ID_CLOSE", map.OnClick_Close);
+        Btn("CloseMaps", w, "ID_CLOSE", map.OnClick_Close).transform.localPosition = new Vector3(400, 300);
         w.AddComponent<CanvasGroup>();
         return map;
     }
@@ -426,6 +429,7 @@ public static class WarRoomScene
         {
             GlobalData.Gnomepedia.EnemyType type = (GlobalData.Gnomepedia.EnemyType)i;
             GameObject t = R("Enemy" + type, content);
+            t.transform.localPosition = new Vector3(110 * (i % 6), -200 * (i / 6));
             GnomepediaThumbnail thumb = t.AddComponent<GnomepediaThumbnail>();
             global::Build.Anim(t, Triggers("idle", "IDLE", "HIGHLIGHT"));
             thumb.data = DataAssets.Enemy(type);
@@ -436,7 +440,7 @@ public static class WarRoomScene
             thumb.textName = global::Build.Label("Name", t);
             global::Build.Set(thumb, "lockedIcon", Img("Locked", t).gameObject);
         }
-        Btn("CloseGnomepedia", w, "ID_CLOSE", g.OnClick_Close);
+        Btn("CloseGnomepedia", w, "ID_CLOSE", g.OnClick_Close).transform.localPosition = new Vector3(800, 400);
         return g;
     }
 }

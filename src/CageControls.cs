@@ -265,9 +265,9 @@ public class CageControls : MonoBehaviour
 		Direction = 0;
 
 		// Below one unit of distance the cart stays still, which keeps it from jittering around
-		// the target. Keyboard input sets the target exactly ±speed away, so even speed 1 gives a
-		// distance of 1 and passes this test.
-		if (distance >= 1.0f)
+		// the target. Keyboard input sets the target ±speed away; the margin lets speed 1 pass
+		// when float rounding makes that distance a hair under 1.
+		if (distance >= 0.999f)
 		{
 			if (targetPosition.y > playerY && rope.canGoUp)
 			{

@@ -33,16 +33,28 @@ namespace UnityEngine.EventSystems
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
     public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
     public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
+    public interface IMoveHandler : IEventSystemHandler { void OnMove(AxisEventData eventData); }
+    public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
+
+    public enum MoveDirection { Left, Up, Right, Down, None }
+
+    public class AxisEventData : BaseEventData
+    {
+        public AxisEventData(EventSystem eventSystem) : base(eventSystem) { }
+        public MoveDirection moveDir { get; set; }
+    }
 
     /// <summary>The last enabled one is <see cref="current"/>. On its first frame it selects
-    /// <see cref="firstSelectedGameObject"/> if nothing is selected, as the input module does.</summary>
+    /// <see cref="firstSelectedGameObject"/> if nothing is selected, as the input module does. Its Update is the
+    /// input module's: when the move axes leave 0 the selected object gets a move, and Submit submits it.</summary>
     public class EventSystem : UIBehaviour
     {
         static readonly List<EventSystem> on = new List<EventSystem>();
         public static EventSystem current => on.LastOrDefault();
         public GameObject firstSelectedGameObject;
+        public string horizontalAxis = "Horizontal", verticalAxis = "Vertical", submitButton = "Submit";
         [System.NonSerialized] GameObject selected;
-        [System.NonSerialized] bool started, selecting;
+        [System.NonSerialized] bool started, selecting, moving;
         public GameObject currentSelectedGameObject => selected;
         public bool alreadySelecting => selecting;
 
@@ -73,6 +85,19 @@ namespace UnityEngine.EventSystems
             for (var t = go?.transform; t != null; t = t.parent)
                 if (t.GetComponents<Component>().Any(c => c is T && (!(c is Behaviour b) || b.isActiveAndEnabled))) return t.gameObject;
             return null;
+        }
+
+        protected virtual void Update()
+        {
+            float x = Input.GetAxis(horizontalAxis), y = Input.GetAxis(verticalAxis);
+            bool was = moving;
+            moving = x != 0 || y != 0;
+            if (moving && !was)
+            {
+                var e = new AxisEventData(this) { moveDir = Mathf.Abs(x) > Mathf.Abs(y) ? (x > 0 ? MoveDirection.Right : MoveDirection.Left) : (y > 0 ? MoveDirection.Up : MoveDirection.Down) };
+                Execute<IMoveHandler>(selected, h => h.OnMove(e));
+            }
+            if (Input.GetButtonDown(submitButton)) Execute<ISubmitHandler>(selected, h => h.OnSubmit(new BaseEventData(this)));
         }
 
         internal override void EngineOnEnable() { on.Remove(this); on.Add(this); }

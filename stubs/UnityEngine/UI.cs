@@ -35,9 +35,10 @@ namespace UnityEngine.UI
     }
 
     /// <summary>A pointer press selects it (when interactable and navigable). Not interactable under a CanvasGroup
-    /// that is not interactable.</summary>
-    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
+    /// that is not interactable. A move selects the nearest other navigable one in that direction, by position.</summary>
+    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler, IMoveHandler
     {
+        static readonly List<Selectable> live = new List<Selectable>();
         bool canInteract = true;
         public Navigation navigation { get; set; } = new Navigation { mode = Navigation.Mode.Automatic };
         public bool interactable
@@ -65,9 +66,31 @@ namespace UnityEngine.UI
         public virtual void OnPointerExit(PointerEventData eventData) { }
         public virtual void OnSelect(BaseEventData eventData) { }
         public virtual void OnDeselect(BaseEventData eventData) { }
+
+        public virtual void OnMove(AxisEventData eventData)
+        {
+            var d = eventData.moveDir;
+            bool across = d == MoveDirection.Left || d == MoveDirection.Right;
+            var mode = navigation.mode;
+            if (mode != Navigation.Mode.Automatic && mode != (across ? Navigation.Mode.Horizontal : Navigation.Mode.Vertical)) return;
+            float dx = d == MoveDirection.Right ? 1 : d == MoveDirection.Left ? -1 : 0, dy = d == MoveDirection.Up ? 1 : d == MoveDirection.Down ? -1 : 0;
+            Selectable best = null;
+            float bestScore = 0;
+            foreach (var s in live)
+            {
+                if (s == this || !s.IsInteractable() || s.navigation.mode == Navigation.Mode.None) continue;
+                Vector3 off = s.transform.position - transform.position;
+                float along = off.x * dx + off.y * dy, score = along > 0 ? along / off.sqrMagnitude : 0;
+                if (score > bestScore) { bestScore = score; best = s; }
+            }
+            if (best != null) best.Select();
+        }
+
+        internal override void EngineOnEnable() => live.Add(this);
+        internal override void EngineOnDisable() => live.Remove(this);
     }
 
-    public class Button : Selectable, IPointerClickHandler
+    public class Button : Selectable, IPointerClickHandler, ISubmitHandler
     {
         public class ButtonClickedEvent : UnityEvent { }
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
@@ -75,9 +98,10 @@ namespace UnityEngine.UI
         {
             if (IsActive() && IsInteractable()) onClick.Invoke();
         }
+        public virtual void OnSubmit(BaseEventData eventData) { if (IsActive() && IsInteractable()) onClick.Invoke(); }
     }
 
-    public class Toggle : Selectable, IPointerClickHandler
+    public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
     {
         public class ToggleEvent : UnityEvent<bool> { }
         public ToggleEvent onValueChanged = new ToggleEvent();
@@ -87,6 +111,7 @@ namespace UnityEngine.UI
         {
             if (IsActive() && IsInteractable()) isOn = !isOn;
         }
+        public virtual void OnSubmit(BaseEventData eventData) { if (IsActive() && IsInteractable()) isOn = !isOn; }
     }
 
     public class Slider : Selectable
@@ -99,6 +124,13 @@ namespace UnityEngine.UI
         {
             get => v;
             set { float n = Mathf.Clamp(value, minValue, maxValue); if (n == v) return; v = n; onValueChanged.Invoke(n); }
+        }
+        // Left/right step the value by a tenth of its range; up/down navigate.
+        public override void OnMove(AxisEventData eventData)
+        {
+            var d = eventData.moveDir;
+            if (d != MoveDirection.Left && d != MoveDirection.Right) base.OnMove(eventData);
+            else if (IsInteractable()) value += (d == MoveDirection.Right ? 0.1f : -0.1f) * (maxValue - minValue);
         }
     }
 

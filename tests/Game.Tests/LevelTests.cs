@@ -85,17 +85,11 @@ public class LevelTests
             Assert.Null(GameHost.Find("touch_pad"));
             g.Do("hold Vertical -1", "wait 2", "hold Vertical 0");
             Assert.InRange(CartY, 95, 110);
-            Input.SetAxis("Speed Boost", 1);
-            g.Do("hold Vertical 1", "wait 2", "hold Vertical 0");
-            Input.SetAxis("Speed Boost", 0);
+            g.Do("hold Speed Boost 1", "hold Vertical 1", "wait 2", "hold Vertical 0", "hold Speed Boost 0");
             Assert.InRange(CartY, 199, 205);
-            Pointer.Enter(GameHost.Find("button_down"));
-            g.Do("wait 10");
+            g.Do("down button_down", "wait 10");
             Assert.InRange(CartY, -212, -205);
-            Pointer.Exit(GameHost.Find("button_down"));
-            Pointer.Enter(GameHost.Find("button_up"));
-            g.Do("wait 1");
-            Pointer.Exit(GameHost.Find("button_up"));
+            g.Do("up button_down", "down button_up", "wait 1", "up button_up");
             Assert.InRange(CartY, -165, -155);
         }
     }
