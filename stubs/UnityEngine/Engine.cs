@@ -15,7 +15,7 @@ namespace UnityEngine
     /// The host sets <see cref="sceneBuilder"/> (builds a scene's objects in code), calls <see cref="LoadScene"/>, then
     /// <see cref="Step"/> (one frame of <see cref="frameStep"/> seconds) or <see cref="Run"/>. Objects made while a scene is
     /// being built wake (Awake, OnEnable) only when the build is done; <see cref="MakePrefab"/> turns a hierarchy into an
-    /// asset that <c>Instantiate</c> copies. <see cref="SceneObjects"/> lists the live roots; <see cref="Reset"/> clears all for tests.
+    /// asset that <c>Instantiate</c> copies. <see cref="SceneObjects"/> lists the running roots; <see cref="Reset"/> clears all for tests.
     /// </summary>
     public static class Engine
     {
@@ -90,13 +90,13 @@ namespace UnityEngine
             if (dt > 0)
             {
                 Each("FixedUpdate");
-                foreach (var c in Components()) if (c.live) c.EngineFixedTick(dt);
+                foreach (var c in Components()) if (c.running) c.EngineFixedTick(dt);
                 Physics2D.Simulate(dt);
             }
             Each("Update");
             RunInvokes();
             foreach (var co in routines.ToArray()) if (!co.done && Ready(co)) { co.wait = null; Advance(co); }
-            foreach (var c in Components()) if (c.live) c.EngineTick(dt, frameStep);
+            foreach (var c in Components()) if (c.running) c.EngineTick(dt, frameStep);
             Each("LateUpdate");
             while (toDestroy.Count > 0)
             {
@@ -127,16 +127,16 @@ namespace UnityEngine
         // Behaviours turned on during the pass wait for the next frame's pass, as the engine's update lists do.
         static void Each(string method)
         {
-            foreach (var m in Components().OfType<MonoBehaviour>().Where(m => m.startCalled && m.live).ToList())
-                if (m.live && !m.destroyed) Call(m, method);
+            foreach (var m in Components().OfType<MonoBehaviour>().Where(m => m.startCalled && m.running).ToList())
+                if (m.running && !m.destroyed) Call(m, method);
         }
 
         static void RunStarts()
         {
             MonoBehaviour[] l;
-            while ((l = Components().OfType<MonoBehaviour>().Where(m => m.live && !m.startCalled).ToArray()).Length > 0)
+            while ((l = Components().OfType<MonoBehaviour>().Where(m => m.running && !m.startCalled).ToArray()).Length > 0)
                 foreach (var m in l)
-                    if (m.live && !m.startCalled && !m.destroyed)
+                    if (m.running && !m.startCalled && !m.destroyed)
                     {
                         m.startCalled = true;
                         if (Call(m, "Start") is IEnumerator e) StartCoroutine(m, e, null);
@@ -165,15 +165,15 @@ namespace UnityEngine
                 act = g.Live && !g.dying && g.activeInHierarchy;
             }
             bool on = act && (!(c is Behaviour b) || b.enabled);
-            if (on && !c.live) { c.live = true; c.EngineOnEnable(); if (m != null) Call(m, "OnEnable"); }
+            if (on && !c.running) { c.running = true; c.EngineOnEnable(); if (m != null) Call(m, "OnEnable"); }
             else if (!on) TurnOff(c);
             if (!act && m != null) StopCoroutines(r => r.owner == m);
         }
 
         static void TurnOff(Component c)
         {
-            if (!c.live) return;
-            c.live = false;
+            if (!c.running) return;
+            c.running = false;
             if (c is MonoBehaviour m) Call(m, "OnDisable");
             c.EngineOnDisable();
         }

@@ -117,7 +117,7 @@ namespace UnityEngine
     public class Component : Object
     {
         [NonSerialized] internal GameObject go;
-        [NonSerialized] internal bool awoken, live;
+        [NonSerialized] internal bool awoken, running;
         public GameObject gameObject => go;
         public Transform transform => go.tr;
         public override string name { get => go.name; set => go.name = value; }
@@ -149,7 +149,7 @@ namespace UnityEngine
             get => on;
             set { if (on == value) return; on = value; Engine.SyncComponent(this); }
         }
-        public bool isActiveAndEnabled => live;
+        public bool isActiveAndEnabled => running;
     }
 
     public class MonoBehaviour : Behaviour

@@ -85,7 +85,7 @@ namespace UnityEngine
         static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
 
         static List<Collider2D> Live() => Engine.LiveObjects().Where(g => g.activeInHierarchy)
-            .SelectMany(g => g.comps.OfType<Collider2D>()).Where(c => c.live && !c.destroyed).ToList();
+            .SelectMany(g => g.comps.OfType<Collider2D>()).Where(c => c.running && !c.destroyed).ToList();
 
         // Trigger pairs: at least one trigger, and a Rigidbody2D on one side (on the object or a parent).
         internal static void Simulate(float dt)
