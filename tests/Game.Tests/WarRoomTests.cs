@@ -112,6 +112,22 @@ public class WarRoomTests
     }
 
     [Fact]
+    public void ByKeysTheMapSelectMovesToTheNextMapAndConfirmsIt()
+    {
+        using (TestGame g = Enter(() => GlobalData.MapInfo.Unlock(1)))
+        {
+            g.Do("press Submit", "wait 0.5");
+            g.Do(Keys("HorizontalUI", 1, 1));
+            g.Do("press Submit", "wait 0.1");
+            Assert.Contains("Desert Hideout\n", g.Screen());
+            g.Do(Keys("HorizontalUI", -1, 1));
+            g.Do("press Submit", "wait 1.5");
+            Assert.Equal(MapTable.MAP_ID.MAP_DESERT_HIDEOUT, GlobalData.GetSelectedMapId());
+            Assert.Contains("Active Map: Desert Hideout\n", g.Screen());
+        }
+    }
+
+    [Fact]
     public void ChoosingAnotherMapDuringARunAsksToResetProgressAndTheHubThenShowsThatMap()
     {
         using (TestGame g = Enter(() =>
@@ -227,6 +243,23 @@ public class WarRoomTests
             Assert.Contains(StringTable.StringById("ID_ENEMY_DESC_ENGINEER") + "\n" + StringTable.StringById("ID_ENEMY_SPECIAL_BUILDER") + "\nClose\n", s);
             g.Do("press Cancel", "wait 0.3");
             Assert.Null(GameHost.Find("GnomepediaWindow"));
+        }
+    }
+
+    [Fact]
+    public void ByKeysTheGnomepediaMovesAlongARowAndDownAColumn()
+    {
+        using (TestGame g = Enter(() => { GlobalData.Gnomepedia.Unlock(1); GlobalData.Gnomepedia.Unlock(6); }))
+        {
+            g.Do(Keys("VerticalUI", -1, 3));
+            g.Do("press Submit", "wait 0.5");
+            Text name = GameHost.Find("EnemyName").GetComponent<Text>();
+            Assert.Equal("???", name.text);
+            g.Do(Keys("HorizontalUI", 1, 1));
+            Assert.Equal("Blue Gnome", name.text);
+            g.Do(Keys("HorizontalUI", -1, 1));
+            g.Do(Keys("VerticalUI", -1, 1));
+            Assert.Equal("Tinker", name.text);
         }
     }
 
