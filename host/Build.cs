@@ -36,33 +36,24 @@ public static class Build
         return label;
     }
 
-    /// <summary>A button with an Image and a child Text.</summary>
-    public static Button Btn(string name, GameObject parent, string text = null, bool active = true)
-    {
-        GameObject go = Go(name, parent, active);
-        go.AddComponent<Image>();
-        Button button = go.AddComponent<Button>();
-        if (text != null) Label("Text", go, text);
-        return button;
-    }
-
-    /// <summary>Sets a field by name, public or private, through the class chain (the inspector's work).</summary>
+    /// <summary>Sets a field by name, public or private, through the class chain (the inspector's work); an int sets an enum field.</summary>
     public static void Set(object target, string field, object value)
     {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly);
-            if (f != null) { f.SetValue(target, value); return; }
-        }
-        throw new ArgumentException(target.GetType().Name + " has no field " + field);
+        FieldInfo f = Field(target, field);
+        f.SetValue(target, f.FieldType.IsEnum && value is int i ? Enum.ToObject(f.FieldType, i) : value);
     }
 
     public static T Get<T>(object target, string field)
     {
+        return (T)Field(target, field).GetValue(target);
+    }
+
+    static FieldInfo Field(object target, string field)
+    {
         for (Type t = target.GetType(); t != null; t = t.BaseType)
         {
             FieldInfo f = t.GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly);
-            if (f != null) return (T)f.GetValue(target);
+            if (f != null) return f;
         }
         throw new ArgumentException(target.GetType().Name + " has no field " + field);
     }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using E = GlobalData.Gnomepedia.EnemyType;
 
@@ -60,20 +59,6 @@ public static partial class LevelPrefabs
         factory.powerUpChargeOrbDefensive = Orb("charge_orb_blue", "slot_pow_2");
         PowerUps(factory.powerupTable.dictionary);
         Cards(factory.upgradePrefabs.dictionary);
-    }
-
-    /// <summary>
-    /// The title's demo waves: the first map's field under parent, its enemy managers in demo mode
-    /// (no score, theft or summary), for Titlescreen.enemyManager. The scene's camera must frame the
-    /// level's field (orthographicSize 360), or the enemies count as off screen at once.
-    /// </summary>
-    public static List<EnemyManager> Demo(Transform parent)
-    {
-        GameObject bg = UnityEngine.Object.Instantiate(Grid.prefabFactory.listBackground[0], parent);
-        Build.Set(bg.GetComponent<Background>(), "demoMode", true);
-        List<EnemyManager> managers = bg.GetComponent<Background>().enemyManager;
-        foreach (EnemyManager m in managers) m.demoMode = true;
-        return managers;
     }
 
     // ---- small shapes ----
@@ -140,15 +125,6 @@ public static partial class LevelPrefabs
         c.reaction = reaction;
         if (owner == GameConstants.Owner.ENEMY) c.prefabHitEffect = hit;
         return c;
-    }
-
-    static void SetEnum(object target, string field, int value)
-    {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(field, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly);
-            if (f != null) { f.SetValue(target, Enum.ToObject(f.FieldType, value)); return; }
-        }
     }
 
     /// <summary>A shot: the projectile script, a kinematic (or falling) body, a round trigger and a hit effect.</summary>

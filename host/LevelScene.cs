@@ -46,9 +46,7 @@ public static class LevelScene
         level.resourcesBar = B.Make<Image>("stock_bar", hud);
         level.enemyCountBar = B.Make<Image>("enemy_count_bar", hud);
         B.Label("score", hud).gameObject.AddComponent<Score>();
-        Button pause = B.Btn("button_pause", hud);
-        pause.onClick.AddListener(level.PauseGame);
-        B.Set(level, "pauseButton", pause);
+        B.Set(level, "pauseButton", SharedUI.Btn("button_pause", hud, null, level.PauseGame));
         for (int i = 1; i <= 3; i++)
         {
             BulletCountIndicator shots = B.Make<BulletCountIndicator>("bullet_count_" + i, hud);
@@ -102,9 +100,9 @@ public static class LevelScene
         GameObject p = pc.gameObject;
         B.Anim(p, new AnimatorController("idle").State("idle", "IDLE").State("win", "WIN").State("dead", "DEAD")
             .On("IDLE", "idle").On("WIN", "win").On("DEAD", "dead"));
-        GameObject staff = LevelPrefabs.Effect("staff_effect", 0.3f, null, false);
-        B.Set(pc, "staffEffect", Object.Instantiate(staff, p.transform).GetComponent<Animator>());
-        B.Get<Animator>(pc, "staffEffect").gameObject.SetActive(false);
+        GameObject staff = Object.Instantiate(LevelPrefabs.Effect("staff_effect", 0.3f, null, false), p.transform);
+        staff.SetActive(false);
+        B.Set(pc, "staffEffect", staff.GetComponent<Animator>());
         foreach (string ailment in new[] { "uiConfuse", "uiBlind" })
             B.Set(pc, ailment, B.Make<Animator>(ailment == "uiConfuse" ? "status_confuse" : "status_blind", p, false));
         B.Set(pc, "bulletSource", LevelPrefabs.Anchor("bullet_source", p, -40, 0));

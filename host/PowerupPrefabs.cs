@@ -41,11 +41,11 @@ public static partial class LevelPrefabs
         table[P.WIND_BLADE] = Straight("wind_blade", 2, 6, 900, false);
         ProjectileStraight orb = Shot<ProjectileStraight>("electro_orb", 2, 3, 14);
         orb.speed = 450;
-        SetEnum(orb, "collisionEvent", 1);
+        Build.Set(orb, "collisionEvent", 1);
         table[P.ELECTRO_ORB] = Prefab(orb.gameObject);
         ProjectileStraight chain = Shot<ProjectileStraight>("chain_lightning", 2, 4, 12);
         chain.speed = 900;
-        SetEnum(chain, "collisionEvent", 2);
+        Build.Set(chain, "collisionEvent", 2);
         GameObject fov = Build.Go("fov", chain.gameObject, true, "FOV");
         Body(fov, true);
         Collider<CircleCollider2D>(fov, 400);

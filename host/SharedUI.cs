@@ -32,11 +32,19 @@ public static class SharedUI
         return loc;
     }
 
-    /// <summary>A button that calls onClick; its label is a string-table id, or plain text when it has no id.</summary>
+    /// <summary>A Text showing label: a string-table id, or plain text.</summary>
+    public static Text Caption(string name, GameObject parent, string label)
+    {
+        return label != null && label.StartsWith("ID_") ? Loc(name, parent, label).textBox : Build.Label(name, parent, label ?? "");
+    }
+
+    /// <summary>A button (Image, Button, child Text "Text" when it has a label) that calls onClick.</summary>
     public static Button Btn(string name, GameObject parent, string label, UnityAction onClick, bool active = true)
     {
-        Button button = Build.Btn(name, parent, label != null && label.StartsWith("ID_") ? null : label, active);
-        if (label != null && label.StartsWith("ID_")) Loc("Text", button.gameObject, label);
+        GameObject go = Build.Go(name, parent, active);
+        go.AddComponent<Image>();
+        Button button = go.AddComponent<Button>();
+        if (label != null) Caption("Text", go, label);
         if (onClick != null) button.onClick.AddListener(onClick);
         return button;
     }
@@ -62,12 +70,12 @@ public static class SharedUI
         return c;
     }
 
-    static Image Img(string name, GameObject parent, bool active = true)
+    public static Image Img(string name, GameObject parent, bool active = true)
     {
         return Build.Make<Image>(name, parent, active);
     }
 
-    static RectTransform Rect(string name, GameObject parent, bool active = true)
+    public static RectTransform Rect(string name, GameObject parent, bool active = true)
     {
         return Build.Go(name, parent, active).AddComponent<RectTransform>();
     }

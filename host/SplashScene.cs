@@ -1,4 +1,5 @@
 using UnityEngine;
+using B = Build;
 
 /// <summary>The first scene: the splash driver and the Grid object that stays for the whole run.</summary>
 public static class SplashScene
@@ -6,7 +7,7 @@ public static class SplashScene
     public static void Build()
     {
         SharedUI.CameraAndEvents("music_title");
-        global::Build.Make<Splash>("Splash");
+        B.Make<Splash>("Splash");
         SharedUI.MakeGrid();
     }
 }

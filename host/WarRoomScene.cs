@@ -1,8 +1,9 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using static SharedUI;
+using B = Build;
 using Cur = GlobalData.Currencies.Type;
 
 /// <summary>
@@ -14,33 +15,33 @@ public static class WarRoomScene
 {
     public static void Build()
     {
-        SharedUI.CameraAndEvents("music_war_room");
-        global::Build.Make<AudioSource>("MusicManager").gameObject.AddComponent<MusicManager>();
-        GameObject root = global::Build.Go("WarRoom");
+        CameraAndEvents("music_war_room");
+        B.Make<AudioSource>("MusicManager").gameObject.AddComponent<MusicManager>();
+        GameObject root = B.Go("WarRoom");
         WarRoom room = root.AddComponent<WarRoom>();
         Tutorials.Attach(root, Tutorial.TutorialGroup.GROUP_WARROOM_INTERMISSION);
-        GameObject hub = global::Build.Go("Hub", root);
+        GameObject hub = B.Go("Hub", root);
         room.myCanvas = hub.AddComponent<CanvasGroup>();
 
         Image[] backgrounds = { Img("BackgroundMain", hub), Img("BackgroundCustomize", hub, false), Img("BackgroundMarket", hub, false) };
-        global::Build.Set(room, "background", backgrounds);
+        B.Set(room, "background", backgrounds);
         Image screen = Img("BackgroundScreen", hub);
         screen.color = new Color(1f, 1f, 1f, 0f);
-        global::Build.Set(room, "backgroundScreen", screen);
+        B.Set(room, "backgroundScreen", screen);
         Currencies(hub);
         Player(hub, room);
-        SharedUI.Btn("Settings", hub, "ID_SETTINGS", room.OnClick_Settings);
+        Btn("Settings", hub, "ID_SETTINGS", room.OnClick_Settings);
 
         GameObject main = Menu("MainMenu", hub, room, "mainMenuList", "mainMenu",
             "Maps:ID_MAPS", "Market:ID_MARKET", "Customization:ID_CUSTOMIZE", "Gnomepedia:ID_GNOMEPEDIA", "Play:ID_PLAY");
         Menu("CustomizeMenu", hub, room, "customizeMenuList", "customizeMenu",
             "Carts:ID_CARTS", "PowerUp:ID_POWERUPS", "Upgrades:ID_UPGRADES", "Back:Back");
         room.buttonMapSelect = main.transform.Find("Maps").GetComponent<UIListItem>();
-        global::Build.Set(room, "buttonPlay", main.transform.Find("Play").GetComponent<UIListItem>());
+        B.Set(room, "buttonPlay", main.transform.Find("Play").GetComponent<UIListItem>());
         room.textPlay = main.transform.Find("Play/Text").GetComponent<LocalizedText>();
         GameObject.Find("EventSystem").GetComponent<EventSystem>().firstSelectedGameObject = room.buttonMapSelect.gameObject;
 
-        GameObject windows = global::Build.Go("Windows", root);
+        GameObject windows = B.Go("Windows", root);
         room.windowMapSelect = MapSelect(windows);
         room.windowPowerUpMenu = PowerUps(windows);
         room.windowUpgradeMenu = Upgrades(windows);
@@ -48,29 +49,11 @@ public static class WarRoomScene
         room.windowGnomepedia = Gnomepedia(windows);
     }
 
-    static GameObject R(string name, GameObject parent, bool active = true)
-    {
-        GameObject go = global::Build.Go(name, parent, active);
-        go.AddComponent<RectTransform>();
-        return go;
-    }
-
-    static Image Img(string name, GameObject parent, bool active = true)
-    {
-        return global::Build.Make<Image>(name, parent, active);
-    }
-
     /// <summary>A value Text after a label from the string table (or plain text).</summary>
     static Text Field(string name, GameObject parent, string label)
     {
-        if (label.StartsWith("ID_")) SharedUI.Loc(name + "Label", parent, label);
-        else global::Build.Label(name + "Label", parent, label);
-        return global::Build.Label(name, parent);
-    }
-
-    static Button Btn(string name, GameObject parent, string label, UnityAction onClick, bool active = true)
-    {
-        return SharedUI.Btn(name, parent, label, onClick, active);
+        Caption(name + "Label", parent, label);
+        return B.Label(name, parent);
     }
 
     /// <summary>A window (UIPanelAnimator, off when hidden) with a header, holding T.</summary>
@@ -78,13 +61,13 @@ public static class WarRoomScene
     {
         UIPanelAnimator panel = SharedUI.Window(name, parent);
         panel.gameObject.AddComponent<RectTransform>();
-        SharedUI.Loc("Header", panel.gameObject, header);
+        Loc("Header", panel.gameObject, header);
         return panel.gameObject.AddComponent<T>();
     }
 
     static void Currencies(GameObject hub)
     {
-        GameObject bar = global::Build.Go("Currencies", hub);
+        GameObject bar = B.Go("Currencies", hub);
         string[] labels = { "Gold", "Gems", "Repair kits", "Supply crates", "ID_MAP_BADGE" };
         for (int i = 0; i < labels.Length; i++)
         {
@@ -97,22 +80,22 @@ public static class WarRoomScene
     /// <summary>The chosen map, wave and load-out, and the cart's life and the barn's stock with repair and restock.</summary>
     static void Player(GameObject hub, WarRoom room)
     {
-        GameObject map = global::Build.Go("ActiveMap", hub);
+        GameObject map = B.Go("ActiveMap", hub);
         room.mapThumbnail = Img("MapThumbnail", map);
-        room.mapName = global::Build.Label("MapName", map);
+        room.mapName = B.Label("MapName", map);
         room.currentWave = Field("Wave", map, "ID_WAVES");
         room.powerUpIcon = new Image[2];
         room.powerUpCharge = new Text[2];
         for (int i = 0; i < 2; i++)
         {
             room.powerUpIcon[i] = Img(i == 0 ? "PowerUpOffensive" : "PowerUpDefensive", map, false);
-            room.powerUpCharge[i] = global::Build.Label("Charges", room.powerUpIcon[i].gameObject);
+            room.powerUpCharge[i] = B.Label("Charges", room.powerUpIcon[i].gameObject);
         }
-        GameObject infinity = global::Build.Go("InfinityMode", map, false);
-        global::Build.Set(room, "infinityModePanel", infinity);
-        global::Build.Set(room, "difficultyModifier", Field("DifficultyModifier", infinity, "ID_DIFFICULTY"));
+        GameObject infinity = B.Go("InfinityMode", map, false);
+        B.Set(room, "infinityModePanel", infinity);
+        B.Set(room, "difficultyModifier", Field("DifficultyModifier", infinity, "ID_DIFFICULTY"));
 
-        PlayerInfo info = room.playerInfo = global::Build.Make<PlayerInfo>("PlayerInfo", hub);
+        PlayerInfo info = room.playerInfo = B.Make<PlayerInfo>("PlayerInfo", hub);
         info.textLife = Field("Life", info.gameObject, "Armor");
         info.lifeBar = Img("LifeBar", info.gameObject);
         info.textStocks = Field("Stock", info.gameObject, "Stock");
@@ -135,41 +118,40 @@ public static class WarRoomScene
             string[] p = item.Split(':');
             Item<UIListItem>(p[0], go, p[1]);
         }
-        global::Build.Set(panel, "firstSelectedObject", go.transform.GetChild(0).gameObject);
-        global::Build.Set(room, listField, list);
-        global::Build.Set(room, panelField, panel);
+        B.Set(panel, "firstSelectedObject", go.transform.GetChild(0).gameObject);
+        B.Set(room, listField, list);
+        B.Set(room, panelField, panel);
         return go;
     }
 
     static void List(UIList list, GameObject container, ScrollRect scroll, bool confirmable)
     {
-        global::Build.Set(list, "myCanvas", list.GetComponent<CanvasGroup>());
-        global::Build.Set(list, "listContainer", container);
-        global::Build.Set(list, "scrollRect", scroll);
-        global::Build.Set(list, "confirmable", confirmable);
+        B.Set(list, "myCanvas", list.GetComponent<CanvasGroup>());
+        B.Set(list, "listContainer", container);
+        B.Set(list, "scrollRect", scroll);
+        B.Set(list, "confirmable", confirmable);
     }
 
     /// <summary>A list item with its highlight, a label (a string-table id, or plain text) and an icon.</summary>
     static T Item<T>(string name, GameObject parent, string label) where T : UIListItem
     {
-        GameObject go = R(name, parent);
+        GameObject go = Rect(name, parent).gameObject;
         T item = go.AddComponent<T>();
-        global::Build.Set(item, "highlightImage", Img("Highlight", go, false).gameObject);
-        Text text = label != null && label.StartsWith("ID_") ? SharedUI.Loc("Text", go, label).textBox : global::Build.Label("Text", go, label ?? "");
-        global::Build.Set(item, "text", text);
-        global::Build.Set(item, "icon", Img("Icon", go));
+        B.Set(item, "highlightImage", Img("Highlight", go, false).gameObject);
+        B.Set(item, "text", Caption("Text", go, label));
+        B.Set(item, "icon", Img("Icon", go));
         return item;
     }
 
     static ScrollRect Scroll(string name, GameObject parent, string content, float contentWidth, float contentHeight, out GameObject inner)
     {
-        GameObject view = R(name, parent);
-        ((RectTransform)view.transform).sizeDelta = new Vector2(600, 400);
-        ScrollRect scroll = view.AddComponent<ScrollRect>();
-        scroll.viewport = (RectTransform)view.transform;
-        inner = R(content, scroll.gameObject);
-        scroll.content = (RectTransform)inner.transform;
+        RectTransform view = Rect(name, parent);
+        view.sizeDelta = new Vector2(600, 400);
+        ScrollRect scroll = view.gameObject.AddComponent<ScrollRect>();
+        scroll.viewport = view;
+        scroll.content = Rect(content, view.gameObject);
         scroll.content.sizeDelta = new Vector2(contentWidth, contentHeight);
+        inner = scroll.content.gameObject;
         return scroll;
     }
 
@@ -185,12 +167,12 @@ public static class WarRoomScene
         MapSelectControls map = Window<MapSelectControls>("MapSelect", parent, "ID_SELECT_MAP");
         GameObject w = map.gameObject;
         Tutorials.Attach(w, Tutorial.TutorialGroup.GROUP_MAP_SELECT);
-        GameObject content = R("MapStrip", w);
-        global::Build.Set(map, "contentContainer", (RectTransform)content.transform);
+        RectTransform content = Rect("MapStrip", w);
+        B.Set(map, "contentContainer", content);
         map.mapThumbnailList = new List<MapThumbnail>();
         for (int i = 0; i < (int)MapTable.MAP_ID.COUNT; i++)
         {
-            GameObject t = R(((MapTable.MAP_ID)i).ToString(), content);
+            GameObject t = Rect(((MapTable.MAP_ID)i).ToString(), content.gameObject).gameObject;
             t.transform.localPosition = new Vector3(330 * i, 100);
             Button button = t.AddComponent<Button>();
             MapThumbnail thumb = t.AddComponent<MapThumbnail>();
@@ -202,35 +184,35 @@ public static class WarRoomScene
             thumb.coinCost = Field("Coins", thumb.overlay, "Gold");
             thumb.gemCost = Field("Gems", thumb.overlay, "Gems");
             thumb.mapBadgeCost = Field("Badges", thumb.overlay, "ID_MAP_BADGE");
-            thumb.myAnim = global::Build.Anim(t, Triggers("idle", "Confirm"));
-            thumb.overlayAnim = global::Build.Anim(thumb.overlay, Triggers("locked", "UNLOCK"));
+            thumb.myAnim = B.Anim(t, Triggers("idle", "Confirm"));
+            thumb.overlayAnim = B.Anim(thumb.overlay, Triggers("locked", "UNLOCK"));
             button.onClick.AddListener(thumb.OnClick_Thumbnail);
             map.mapThumbnailList.Add(thumb);
         }
-        global::Build.Set(map, "mapName", global::Build.Label("MapName", w));
-        map.description = SharedUI.Loc("Description", w, "ID_BLANK");
+        B.Set(map, "mapName", B.Label("MapName", w));
+        map.description = Loc("Description", w, "ID_BLANK");
         map.difficultyIcons = new List<Image>();
-        SharedUI.Loc("DifficultyLabel", w, "ID_DIFFICULTY");
+        Loc("DifficultyLabel", w, "ID_DIFFICULTY");
         for (int i = 1; i <= 3; i++)
         {
             map.difficultyIcons.Add(Img("Difficulty" + i, w));
-            global::Build.Label("Star", map.difficultyIcons[i - 1].gameObject, "*");
+            B.Label("Star", map.difficultyIcons[i - 1].gameObject, "*");
         }
         map.crown = Img("Crown", w, false);
         map.bestScore = Field("BestScore", w, "ID_BEST_SCORE");
         map.bestWave = Field("BestWave", w, "ID_BEST_WAVE");
         map.maxWaves = Field("MaxWaves", w, "ID_WAVES");
-        global::Build.Set(map, "offensiveSpawnChance", Field("OffensiveSpawn", w, "ID_OFFENSIVE"));
-        global::Build.Set(map, "offensiveSpawnChanceModifier", global::Build.Label("OffensiveSpawnModifier", w));
-        global::Build.Set(map, "defensiveSpawnChance", Field("DefensiveSpawn", w, "ID_DEFENSIVE"));
-        global::Build.Set(map, "defensiveSpawnChanceModifier", global::Build.Label("DefensiveSpawnModifier", w));
+        B.Set(map, "offensiveSpawnChance", Field("OffensiveSpawn", w, "ID_OFFENSIVE"));
+        B.Set(map, "offensiveSpawnChanceModifier", B.Label("OffensiveSpawnModifier", w));
+        B.Set(map, "defensiveSpawnChance", Field("DefensiveSpawn", w, "ID_DEFENSIVE"));
+        B.Set(map, "defensiveSpawnChanceModifier", B.Label("DefensiveSpawnModifier", w));
         Btn("PreviousMap", w, "<", map.OnClick_PrevMap).transform.localPosition = new Vector3(-200, -200);
         Btn("NextMap", w, ">", map.OnClick_NextMap).transform.localPosition = new Vector3(200, -200);
         Button confirm = Btn("ConfirmMap", w, "ID_CONFIRM", map.OnClick_ConfirmMap);
         confirm.transform.localPosition = new Vector3(0, -200);
-        global::Build.Set(w.GetComponent<UIPanelAnimator>(), "firstSelectedObject", confirm.gameObject);
-        global::Build.Set(map, "selectButtonTextPC", confirm.GetComponentInChildren<LocalizedText>(true));
-        global::Build.Set(map, "selectButtonTextGamepad", SharedUI.Loc("ConfirmHint", w, "ID_CONFIRM"));
+        B.Set(w.GetComponent<UIPanelAnimator>(), "firstSelectedObject", confirm.gameObject);
+        B.Set(map, "selectButtonTextPC", confirm.GetComponentInChildren<LocalizedText>(true));
+        B.Set(map, "selectButtonTextGamepad", Loc("ConfirmHint", w, "ID_CONFIRM"));
         Btn("CloseMaps", w, "ID_CLOSE", map.OnClick_Close).transform.localPosition = new Vector3(400, 300);
         w.AddComponent<CanvasGroup>();
         return map;
@@ -242,36 +224,36 @@ public static class WarRoomScene
         GameObject w = menu.gameObject;
         Tutorials.Attach(w, Tutorial.TutorialGroup.GROUP_POWERUP_MENU);
         UITabbedMenu tabs = Tabs(w, "ID_OFFENSIVE", "ID_DEFENSIVE");
-        global::Build.Set(menu, "tabbedMenu", tabs);
-        global::Build.Set(menu, "tabOffensive", tabs.transform.GetChild(0));
-        global::Build.Set(menu, "tabDefensive", tabs.transform.GetChild(1));
+        B.Set(menu, "tabbedMenu", tabs);
+        B.Set(menu, "tabOffensive", tabs.transform.GetChild(0));
+        B.Set(menu, "tabDefensive", tabs.transform.GetChild(1));
 
         GameObject items;
         ScrollRect scroll = Scroll("PowerUpScroll", w, "PowerUpItems", 300, 1000, out items);
-        PowerUpList list = global::Build.Make<PowerUpList>("PowerUpList", w);
+        PowerUpList list = B.Make<PowerUpList>("PowerUpList", w);
         List(list, items, scroll, false);
-        global::Build.Set(list, "powerUpMenu", menu);
-        global::Build.Set(list, "count", global::Build.Label("Count", list.gameObject));
-        global::Build.Set(list, "type", SharedUI.Loc("Type", list.gameObject, "ID_OFFENSIVE"));
+        B.Set(list, "powerUpMenu", menu);
+        B.Set(list, "count", B.Label("Count", list.gameObject));
+        B.Set(list, "type", Loc("Type", list.gameObject, "ID_OFFENSIVE"));
         for (int i = 0; i < 10; i++) Item<PowerUpListItem>("PowerUp" + i, items, null);
-        global::Build.Set(menu, "list", list);
+        B.Set(menu, "list", list);
 
-        PowerUpDetails details = global::Build.Make<PowerUpDetails>("Details", w);
+        PowerUpDetails details = B.Make<PowerUpDetails>("Details", w);
         GameObject d = details.gameObject;
-        global::Build.Set(details, "powerUpName", global::Build.Label("Name", d));
-        global::Build.Set(details, "description", global::Build.Label("Description", d));
-        global::Build.Set(details, "icon", Img("Icon", d));
-        global::Build.Set(details, "lockedIcon", Img("Locked", d));
-        global::Build.Set(details, "costText", Field("Cost", d, "Gold"));
-        global::Build.Set(details, "chargesText", Field("Charges", d, "Charges"));
-        global::Build.Set(details, "cooldownText", Field("Cooldown", d, "Cooldown"));
-        global::Build.Set(details, "assignButton", Btn("AssignPowerUp", d, "ID_ASSIGN", menu.AssignPowerUpLoadout).transform);
-        global::Build.Set(details, "unlockButton", Btn("UnlockPowerUp", d, "ID_UNLOCK", menu.UnlockPowerUp).transform);
-        global::Build.Set(menu, "details", details);
+        B.Set(details, "powerUpName", B.Label("Name", d));
+        B.Set(details, "description", B.Label("Description", d));
+        B.Set(details, "icon", Img("Icon", d));
+        B.Set(details, "lockedIcon", Img("Locked", d));
+        B.Set(details, "costText", Field("Cost", d, "Gold"));
+        B.Set(details, "chargesText", Field("Charges", d, "Charges"));
+        B.Set(details, "cooldownText", Field("Cooldown", d, "Cooldown"));
+        B.Set(details, "assignButton", Btn("AssignPowerUp", d, "ID_ASSIGN", menu.AssignPowerUpLoadout).transform);
+        B.Set(details, "unlockButton", Btn("UnlockPowerUp", d, "ID_UNLOCK", menu.UnlockPowerUp).transform);
+        B.Set(menu, "details", details);
 
-        PowerUpLoadOutMenu loadout = global::Build.Make<PowerUpLoadOutMenu>("LoadOut", w);
+        PowerUpLoadOutMenu loadout = B.Make<PowerUpLoadOutMenu>("LoadOut", w);
         loadout.gameObject.AddComponent<Image>();
-        SharedUI.Loc("Header", loadout.gameObject, "ID_LOAD_OUT");
+        Loc("Header", loadout.gameObject, "ID_LOAD_OUT");
         Image[] icons = new Image[3], slots = new Image[3];
         for (int i = 0; i < 3; i++)
         {
@@ -280,10 +262,10 @@ public static class WarRoomScene
             slots[i] = b.GetComponent<Image>();
             icons[i] = Img("Icon", b.gameObject);
         }
-        global::Build.Set(loadout, "icons", icons);
-        global::Build.Set(loadout, "slots", slots);
-        global::Build.Set(loadout, "highlight", Img("Highlight", loadout.gameObject));
-        global::Build.Set(menu, "loadout", loadout);
+        B.Set(loadout, "icons", icons);
+        B.Set(loadout, "slots", slots);
+        B.Set(loadout, "highlight", Img("Highlight", loadout.gameObject));
+        B.Set(menu, "loadout", loadout);
         Tutorials.Notifier(Btn("ClosePowerUps", w, "ID_CLOSE", menu.Hide).gameObject, "ID_POWERUP_MENU_10");
         return menu;
     }
@@ -291,17 +273,17 @@ public static class WarRoomScene
     /// <summary>A tabbed menu: one UITab (clicked by its button) per label, in index order.</summary>
     static UITabbedMenu Tabs(GameObject parent, params string[] labels)
     {
-        UITabbedMenu menu = global::Build.Make<UITabbedMenu>("Tabs", parent);
+        UITabbedMenu menu = B.Make<UITabbedMenu>("Tabs", parent);
         UITab[] tabs = new UITab[labels.Length];
         for (int i = 0; i < labels.Length; i++)
         {
             Button b = Btn("Tab" + labels[i].Substring(3), menu.gameObject, labels[i], null);
             UITab tab = tabs[i] = b.gameObject.AddComponent<UITab>();
-            global::Build.Set(tab, "tabImage", b.GetComponent<Image>());
+            B.Set(tab, "tabImage", b.GetComponent<Image>());
             tab.Index = i;
             b.onClick.AddListener(tab.OnClicked);
         }
-        global::Build.Set(menu, "tab", tabs);
+        B.Set(menu, "tab", tabs);
         return menu;
     }
 
@@ -317,59 +299,59 @@ public static class WarRoomScene
             Button b = Btn("UpgradeSlot" + i, w, null, () => menu.OnClick_UpgradeSlot(slot));
             active.Add(Img("Card", b.gameObject, false));
         }
-        global::Build.Set(menu, "activeUpgradesList", active);
-        global::Build.Set(menu, "cursor", Img("Cursor", w).transform);
-        global::Build.Set(menu, "panel", w.GetComponent<UIPanelAnimator>());
-        GameObject options = global::Build.Go("Options", w, false);
+        B.Set(menu, "activeUpgradesList", active);
+        B.Set(menu, "cursor", Img("Cursor", w).transform);
+        B.Set(menu, "panel", w.GetComponent<UIPanelAnimator>());
+        GameObject options = B.Go("Options", w, false);
         Btn("ChangeCard", options, "ID_CHANGE", menu.OnClick_ChangeUpgrade);
         Btn("RemoveCard", options, "ID_REMOVE", menu.OnClick_RemoveUpgrade);
-        global::Build.Set(menu, "optionsPanel", options);
+        B.Set(menu, "optionsPanel", options);
         Btn("CloseUpgrades", w, "ID_CLOSE", menu.Hide);
 
         UpgradeCardsDeck deck = Window<UpgradeCardsDeck>("Deck", w, "ID_UPGRADES");
         GameObject k = deck.gameObject;
-        global::Build.Set(deck, "panel", k.GetComponent<UIPanelAnimator>());
+        B.Set(deck, "panel", k.GetComponent<UIPanelAnimator>());
         string[] faces = System.Enum.GetNames(typeof(UpgradeCardData.CARD_FACE));
         for (int i = 0; i < faces.Length; i++) faces[i] = "ID_" + faces[i];
-        global::Build.Set(deck, "tabbedMenu", Tabs(k, faces));
-        global::Build.Set(deck, "textPage", global::Build.Label("Page", k));
-        global::Build.Set(deck, "buttonPrevious", Btn("PreviousPage", k, "<", () => deck.PreviousPage(true)));
-        global::Build.Set(deck, "buttonNext", Btn("NextPage", k, ">", () => deck.NextPage(true)));
+        B.Set(deck, "tabbedMenu", Tabs(k, faces));
+        B.Set(deck, "textPage", B.Label("Page", k));
+        B.Set(deck, "buttonPrevious", Btn("PreviousPage", k, "<", () => deck.PreviousPage(true)));
+        B.Set(deck, "buttonNext", Btn("NextPage", k, ">", () => deck.NextPage(true)));
         List<UpgradeCard> cards = new List<UpgradeCard>();
         for (int i = 0; i < 4; i++)
         {
             int slot = i;
             Button b = Btn("CardSlot" + i, k, null, () => deck.OnClick_CardSlot(slot));
             UpgradeCard card = b.gameObject.AddComponent<UpgradeCard>();
-            global::Build.Set(card, "cardImage", Img("Card", b.gameObject, false));
-            global::Build.Set(card, "lockIcon", Img("Lock", b.gameObject, false));
+            B.Set(card, "cardImage", Img("Card", b.gameObject, false));
+            B.Set(card, "lockIcon", Img("Lock", b.gameObject, false));
             cards.Add(card);
         }
-        global::Build.Set(deck, "cardSlots", cards);
-        global::Build.Set(deck, "cursor", Img("Cursor", k).transform);
-        GameObject locked = global::Build.Go("PanelLocked", k, false);
+        B.Set(deck, "cardSlots", cards);
+        B.Set(deck, "cursor", Img("Cursor", k).transform);
+        GameObject locked = B.Go("PanelLocked", k, false);
         Btn("CardUnlockDetails", locked, "ID_UNLOCK", deck.OnClick_CardDetails);
-        GameObject select = global::Build.Go("PanelSelect", k, false);
+        GameObject select = B.Go("PanelSelect", k, false);
         Btn("AssignCard", select, "ID_ASSIGN", deck.OnClick_Assign);
         Btn("CardDetails", select, "ID_DETAILS", deck.OnClick_CardDetails);
-        global::Build.Set(deck, "panelLocked", locked.transform);
-        global::Build.Set(deck, "panelSelect", select.transform);
+        B.Set(deck, "panelLocked", locked.transform);
+        B.Set(deck, "panelSelect", select.transform);
         Btn("CloseDeck", k, "ID_CLOSE", deck.Hide);
 
         UpgradeCardDetails details = Window<UpgradeCardDetails>("CardInfo", k, "ID_DETAILS");
         GameObject d = details.gameObject;
         Image image = Img("Card", d);
-        global::Build.Set(details, "cardImage", image);
-        global::Build.Set(details, "animator", global::Build.Anim(image.gameObject, Triggers("locked", "UNLOCK")));
-        global::Build.Set(details, "coinCost", Field("Coins", d, "Gold"));
-        global::Build.Set(details, "repairKitCost", Field("RepairKits", d, "Repair kits"));
-        global::Build.Set(details, "supplyKitCost", Field("SupplyCrates", d, "Supply crates"));
-        global::Build.Set(details, "unlockButton", Btn("UnlockCard", d, "ID_UNLOCK", details.OnClick_Unlock).gameObject);
-        global::Build.Set(details, "equipButton", Btn("EquipCard", d, "ID_ASSIGN", details.OnClick_Assign).gameObject);
-        global::Build.Set(details, "particleEffects", global::Build.Go("Particles", d, false));
+        B.Set(details, "cardImage", image);
+        B.Set(details, "animator", B.Anim(image.gameObject, Triggers("locked", "UNLOCK")));
+        B.Set(details, "coinCost", Field("Coins", d, "Gold"));
+        B.Set(details, "repairKitCost", Field("RepairKits", d, "Repair kits"));
+        B.Set(details, "supplyKitCost", Field("SupplyCrates", d, "Supply crates"));
+        B.Set(details, "unlockButton", Btn("UnlockCard", d, "ID_UNLOCK", details.OnClick_Unlock).gameObject);
+        B.Set(details, "equipButton", Btn("EquipCard", d, "ID_ASSIGN", details.OnClick_Assign).gameObject);
+        B.Set(details, "particleEffects", B.Go("Particles", d, false));
         Btn("CloseCardInfo", d, "ID_CLOSE", details.Hide);
-        global::Build.Set(deck, "cardDetails", details);
-        global::Build.Set(menu, "upgradeCardsDeck", deck);
+        B.Set(deck, "cardDetails", details);
+        B.Set(menu, "upgradeCardsDeck", deck);
         return menu;
     }
 
@@ -380,9 +362,9 @@ public static class WarRoomScene
         GameObject items;
         ScrollRect scroll = Scroll("CartScroll", w, "CartItems", 1000, 300, out items);
         List(menu, items, scroll, true);
-        global::Build.Set(menu, "panel", w.GetComponent<UIPanelAnimator>());
+        B.Set(menu, "panel", w.GetComponent<UIPanelAnimator>());
         if (cartSkinItem == null) cartSkinItem = CartSkinItem();
-        global::Build.Set(menu, "cartSkinListPrefab", cartSkinItem);
+        B.Set(menu, "cartSkinListPrefab", cartSkinItem);
         Btn("CloseCarts", w, "ID_CLOSE", menu.Hide);
         return menu;
     }
@@ -394,15 +376,15 @@ public static class WarRoomScene
     {
         CartSkinListItem item = Item<CartSkinListItem>("CartSkin", null, null);
         GameObject go = item.gameObject;
-        global::Build.Set(item, "cartName", go.transform.Find("Text").GetComponent<Text>());
-        global::Build.Set(item, "coinCost", Field("Coins", global::Build.Go("CoinPrice", go), "Gold"));
-        global::Build.Set(item, "gemCost", Field("Gems", global::Build.Go("GemPrice", go), "Gems"));
-        global::Build.Set(item, "iconAnchor", (RectTransform)R("IconAnchor", go).transform);
-        global::Build.Set(item, "unlockEffectAnchor", (RectTransform)R("EffectAnchor", go).transform);
-        global::Build.Set(item, "unlockEffectPrefab", Engine.MakePrefab(global::Build.Go("UnlockEffect")));
-        global::Build.Set(item, "panelUnlock", Btn("UnlockSkin", go, "ID_UNLOCK", item.OnClick_Unlock).gameObject);
-        global::Build.Set(item, "panelEquip", Btn("EquipSkin", go, "ID_ASSIGN", item.OnClick_Equip).gameObject);
-        global::Build.Set(item, "panelEquipped", global::Build.Label("Equipped", go, "Equipped").gameObject);
+        B.Set(item, "cartName", go.transform.Find("Text").GetComponent<Text>());
+        B.Set(item, "coinCost", Field("Coins", B.Go("CoinPrice", go), "Gold"));
+        B.Set(item, "gemCost", Field("Gems", B.Go("GemPrice", go), "Gems"));
+        B.Set(item, "iconAnchor", Rect("IconAnchor", go));
+        B.Set(item, "unlockEffectAnchor", Rect("EffectAnchor", go));
+        B.Set(item, "unlockEffectPrefab", Engine.MakePrefab(B.Go("UnlockEffect")));
+        B.Set(item, "panelUnlock", Btn("UnlockSkin", go, "ID_UNLOCK", item.OnClick_Unlock).gameObject);
+        B.Set(item, "panelEquip", Btn("EquipSkin", go, "ID_ASSIGN", item.OnClick_Equip).gameObject);
+        B.Set(item, "panelEquipped", B.Label("Equipped", go, "Equipped").gameObject);
         return Engine.MakePrefab(go);
     }
 
@@ -417,28 +399,28 @@ public static class WarRoomScene
         g.infoName = Field("EnemyName", w, "ID_NAME");
         g.infoScore = Field("EnemyScore", w, "ID_SCORE");
         g.infoSpeed = Field("EnemySpeed", w, "ID_SPEED");
-        g.infoDescription = global::Build.Label("EnemyDescription", w);
+        g.infoDescription = B.Label("EnemyDescription", w);
         string[] traits = { "STEALS", "AGGRESSIVE", "BUILDER", "SHIELDED", "ARMOURED" };
         g.infoSpecialsIcons = new GameObject[traits.Length];
         for (int i = 0; i < traits.Length; i++)
         {
             g.infoSpecialsIcons[i] = Img("Trait" + traits[i], w, false).gameObject;
-            SharedUI.Loc("Text", g.infoSpecialsIcons[i], "ID_ENEMY_SPECIAL_" + traits[i]);
+            Loc("Text", g.infoSpecialsIcons[i], "ID_ENEMY_SPECIAL_" + traits[i]);
         }
         for (int i = 0; i < (int)GlobalData.Gnomepedia.EnemyType.COUNT; i++)
         {
             GlobalData.Gnomepedia.EnemyType type = (GlobalData.Gnomepedia.EnemyType)i;
-            GameObject t = R("Enemy" + type, content);
+            GameObject t = Rect("Enemy" + type, content).gameObject;
             t.transform.localPosition = new Vector3(110 * (i % 6), -200 * (i / 6));
             GnomepediaThumbnail thumb = t.AddComponent<GnomepediaThumbnail>();
-            global::Build.Anim(t, Triggers("idle", "IDLE", "HIGHLIGHT"));
+            B.Anim(t, Triggers("idle", "IDLE", "HIGHLIGHT"));
             thumb.data = DataAssets.Enemy(type);
             thumb.index = i;
             thumb.mainContainer = g;
             thumb.defaultSelected = i == 0;
             thumb.icon = Img("Icon", t);
-            thumb.textName = global::Build.Label("Name", t);
-            global::Build.Set(thumb, "lockedIcon", Img("Locked", t).gameObject);
+            thumb.textName = B.Label("Name", t);
+            B.Set(thumb, "lockedIcon", Img("Locked", t).gameObject);
         }
         Btn("CloseGnomepedia", w, "ID_CLOSE", g.OnClick_Close).transform.localPosition = new Vector3(800, 400);
         return g;

@@ -19,7 +19,6 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         internal string name, tag;
-        public float normalizedTime { get; internal set; }
         public float length { get; internal set; }
         public bool IsName(string n) => name != null && name == n;
         public bool IsTag(string t) => tag != null && tag == t;
@@ -75,7 +74,7 @@ namespace UnityEngine
             if (ctl == null) return layer == 0 ? new AnimatorStateInfo { name = "", tag = "" } : default;
             if (layer < 0 || layer >= cur.Length) return default;
             var s = cur[layer];
-            return new AnimatorStateInfo { name = s.name, tag = s.tag ?? "", length = s.length, normalizedTime = s.length > 0 ? time[layer] / s.length : 0 };
+            return new AnimatorStateInfo { name = s.name, tag = s.tag ?? "", length = s.length };
         }
 
         void Init()

@@ -60,7 +60,7 @@ namespace UnityEngine
         public static void LoadScene(string name)
         {
             pendingScene = null;
-            foreach (var g in SceneObjects().Where(g => !g.kept).ToList()) DestroyNow(g);
+            foreach (var g in SceneObjects().Where(g => !g.kept).Reverse().ToList()) DestroyNow(g);
             activeScene = name;
             building = true;
             try { sceneBuilder?.Invoke(name); }
@@ -139,7 +139,7 @@ namespace UnityEngine
                     if (m.running && !m.startCalled && !m.destroyed)
                     {
                         m.startCalled = true;
-                        if (Call(m, "Start") is IEnumerator e) StartCoroutine(m, e, null);
+                        if (Call(m, "Start") is IEnumerator e) StartCoroutine(m, e);
                     }
         }
 
@@ -279,7 +279,7 @@ namespace UnityEngine
         }
 
         // ---- coroutines ----
-        internal static Coroutine StartCoroutine(MonoBehaviour m, IEnumerator e, string method)
+        internal static Coroutine StartCoroutine(MonoBehaviour m, IEnumerator e)
         {
             if (e == null) return null;
             if (!m.gameObject.activeInHierarchy || m.destroyed)
@@ -287,7 +287,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + m.name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine { owner = m, root = e, method = method };
+            var co = new Coroutine { owner = m, root = e };
             co.stack.Push(e);
             routines.Add(co);
             Advance(co);
@@ -441,11 +441,9 @@ namespace UnityEngine
     {
         internal static double t, ut;
         public static float time => (float)t;
-        public static float unscaledTime => (float)ut;
         public static float realtimeSinceStartup => (float)ut;
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
-        public static float fixedDeltaTime => Engine.frameStep;
         public static float timeScale { get; set; } = 1;
         public static int frameCount { get; internal set; }
         internal static void Reset() { t = ut = 0; deltaTime = unscaledDeltaTime = 0; timeScale = 1; frameCount = 0; }
@@ -457,7 +455,6 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator root;
-        internal string method;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object wait;
         internal int waitFrame;
@@ -516,7 +513,6 @@ namespace UnityEngine.SceneManagement
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
         internal static void Loaded(Scene s) => sceneLoaded?.Invoke(s, LoadSceneMode.Single);
         internal static void Reset() => sceneLoaded = null;
-        public static Scene GetActiveScene() => new Scene(Engine.activeScene);
         public static void LoadScene(string sceneName) => Engine.RequestLoad(sceneName, null);
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {

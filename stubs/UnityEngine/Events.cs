@@ -11,8 +11,6 @@ namespace UnityEngine.Events
     {
         protected List<D> calls = new List<D>();
         public void AddListener(D call) => calls.Add(call);
-        public void RemoveListener(D call) => calls.Remove(call);
-        public void RemoveAllListeners() => calls.Clear();
         protected D[] Calls => calls.ToArray();
     }
 
@@ -24,10 +22,5 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase<UnityAction<T0>>
     {
         public void Invoke(T0 a) { foreach (var c in Calls) c(a); }
-    }
-
-    public class UnityEvent<T0, T1> : UnityEventBase<UnityAction<T0, T1>>
-    {
-        public void Invoke(T0 a, T1 b) { foreach (var c in Calls) c(a, b); }
     }
 }

@@ -67,14 +67,11 @@ namespace UnityEngine
 
         public static int GetInt(string key, int defaultValue = 0) => D.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
         public static float GetFloat(string key, float defaultValue = 0) => D.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
-        public static string GetString(string key, string defaultValue = "") => D.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
         public static void SetInt(string key, int value) => Set(key, value);
         public static void SetFloat(string key, float value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value);
         public static bool HasKey(string key) => D.ContainsKey(key);
         public static void DeleteKey(string key) { if (D.Remove(key)) Write(); }
-        public static void DeleteAll() { D.Clear(); Write(); }
-        public static void Save() => Write();
         internal static void Reset() { data = null; loadedFrom = null; }
     }
 
@@ -119,9 +116,7 @@ namespace UnityEngine
         static float Value(string n) => held.TryGetValue(n, out var v) && v != 0 ? v : pulse.Contains(n) ? 1 : 0;
         static float Last(string n) => last.TryGetValue(n, out var v) ? v : 0;
         public static float GetAxis(string axisName) { Check(axisName); return Value(axisName); }
-        public static bool GetButton(string buttonName) { Check(buttonName); return Value(buttonName) != 0; }
         public static bool GetButtonDown(string buttonName) { Check(buttonName); return Value(buttonName) != 0 && Last(buttonName) == 0; }
-        public static bool GetButtonUp(string buttonName) { Check(buttonName); return Value(buttonName) == 0 && Last(buttonName) != 0; }
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
         public static string[] GetJoystickNames() => new string[0];
 
@@ -141,8 +136,7 @@ namespace UnityEngine
 
     public sealed class RangeAttribute : PropertyAttribute
     {
-        public readonly float min, max;
-        public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
+        public RangeAttribute(float min, float max) { }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]

@@ -12,7 +12,7 @@ namespace UnityEngine
     {
         Vector2 v, force;
         bool asleep;
-        public float angularVelocity, gravityScale = 1, drag, mass = 1;
+        public float angularVelocity, gravityScale = 1, drag;
         public bool isKinematic;
         public Vector2 velocity { get => v; set { v = value; if (value != Vector2.zero) asleep = false; } }
         public void AddForce(Vector2 f) => AddForce(f, ForceMode2D.Force);
@@ -20,7 +20,7 @@ namespace UnityEngine
         {
             if (isKinematic) return;
             asleep = false;
-            if (mode == ForceMode2D.Impulse) v += f / mass; else force += f;
+            if (mode == ForceMode2D.Impulse) v += f; else force += f;
         }
         public void Sleep() => asleep = true;
         public void WakeUp() => asleep = false;
@@ -32,7 +32,7 @@ namespace UnityEngine
             if (asleep) return;
             if (!isKinematic)
             {
-                v += (Physics2D.gravity * gravityScale + force / mass) * dt;
+                v += (Physics2D.gravity * gravityScale + force) * dt;
                 v *= 1f / (1f + dt * drag);
             }
             force = Vector2.zero;
@@ -74,7 +74,6 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider { get; internal set; }
-        public Vector2 point { get; internal set; }
         public float distance { get; internal set; }
         public static implicit operator bool(RaycastHit2D h) => h.collider != null;
     }
@@ -143,7 +142,7 @@ namespace UnityEngine
             {
                 if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
                 float t = c is CircleCollider2D cc ? RayCircle(origin, dir, cc.Center, cc.R) : RayBox(origin, dir, c.Center, c.Half);
-                if (t >= 0 && t <= distance && t < best.distance) best = new RaycastHit2D { collider = c, distance = t, point = origin + dir * t };
+                if (t >= 0 && t <= distance && t < best.distance) best = new RaycastHit2D { collider = c, distance = t };
             }
             return best.collider != null ? best : default;
         }

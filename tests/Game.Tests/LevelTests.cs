@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Monetization;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
@@ -202,6 +203,23 @@ public class LevelTests
             Assert.Contains("Continue?\n6\n", g.Screen());
             g.Do("click ContinueClose", "wait 1");
             Assert.Contains("GAME OVER", g.Screen());
+        }
+    }
+
+    [Fact]
+    public void AReadyAdThatIsWatchedToTheEndGrantsTheContinueAndASkippedOneDoesNot()
+    {
+        using (TestGame g = Play(1))
+        {
+            GlobalData.PlayerStats.life = 0;
+            Monetization.SetReady(GameConstants.AD_PLACEMENT_CONTINUE, ShowResult.Skipped);
+            g.Do("wait 1", "click WatchAd", "wait 1");
+            Assert.Equal(0f, Time.timeScale);
+            Assert.False(GameHost.Find("WatchAd").GetComponent<Button>().interactable);
+            Monetization.SetReady(GameConstants.AD_PLACEMENT_CONTINUE, ShowResult.Finished);
+            g.Do("wait 0.1", "click WatchAd", "wait 4");
+            Assert.Equal(30f, GlobalData.PlayerStats.life);
+            Assert.Equal(LevelManager.Phase.PLAY, Level.CurrentPhase);
         }
     }
 
