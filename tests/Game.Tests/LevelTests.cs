@@ -16,7 +16,6 @@ public class LevelTests
     /// </summary>
     internal static TestGame Play(int scheme = 1, Action prepare = null, float run = 9)
     {
-        GlobalData.Reset();
         TestGame g = new TestGame();
         PlayerPrefs.SetInt("TUTORIAL", 1023);
         PlayerPrefs.SetInt("CONTROL SCHEME", scheme);

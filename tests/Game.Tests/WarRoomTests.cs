@@ -13,7 +13,6 @@ public class WarRoomTests
     /// <summary>A returning player (tutorial done) at the war room; prepare runs on the title, before Fire1.</summary>
     static TestGame Enter(System.Action prepare = null)
     {
-        GlobalData.Reset();
         TestGame g = new TestGame();
         PlayerPrefs.SetInt("TUTORIAL", 1023);
         Tutorial.LoadTutorialSaveState();
