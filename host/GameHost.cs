@@ -56,6 +56,7 @@ public class GameHost
                     Engine.Step(); Engine.Step();
                     return;
                 case "set":
+                    Engine.RunStarts();
                     GameObject control = Find(w[1]);
                     if (control == null) { Out.WriteLine("no such object: " + w[1]); return; }
                     SetValue(control, string.Join(" ", w, 2, w.Length - 2));
@@ -64,9 +65,12 @@ public class GameHost
                 case "screen": Out.Write(Screen()); return;
                 case "quit": finished = true; return;
                 case "click": case "down": case "up": case "drag":
+                    // Pointer input reaches a scene after its pending Starts, as in the engine's Update.
+                    Engine.RunStarts();
                     GameObject target = Find(w[1]);
                     if (target == null) { Out.WriteLine("no such object: " + w[1]); return; }
-                    if (w[0] == "click") Pointer.Click(target);
+                    // A tap lasts a frame: down, one frame, then up and the click.
+                    if (w[0] == "click") { Pointer.Down(target); Engine.Step(); Pointer.Click(target); }
                     else if (w[0] == "down") { Pointer.Enter(target); Pointer.Down(target); }
                     else if (w[0] == "up") { Pointer.Up(target); Pointer.Exit(target); }
                     else Pointer.Drag(target, new Vector2(Num(w[2]), Num(w[3])));

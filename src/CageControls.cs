@@ -211,7 +211,7 @@ public class CageControls : MonoBehaviour
         if (LevelManager.IsPaused) { return; }
 
         controlScheme = GlobalData.Settings.GetControlScheme();
-        if (controlScheme == GlobalData.Settings.CONTROL_SCHEME.INPUT || controlScheme == GlobalData.Settings.CONTROL_SCHEME.INPUT_VIRTUAL_JOYSTICK_LEFT)
+        if (controlScheme == GlobalData.Settings.CONTROL_SCHEME.INPUT || controlScheme == GlobalData.Settings.CONTROL_SCHEME.VIRTUAL_PAD)
         {
             touchPad.SetActive(false);
             virtualButtonUp.SetActive(true);
@@ -233,7 +233,7 @@ public class CageControls : MonoBehaviour
 
 		float playerY = bulletSource.position.y;
 
-		if (controlScheme == GlobalData.Settings.CONTROL_SCHEME.INPUT || controlScheme == GlobalData.Settings.CONTROL_SCHEME.INPUT_VIRTUAL_JOYSTICK_LEFT)
+		if (controlScheme == GlobalData.Settings.CONTROL_SCHEME.INPUT || controlScheme == GlobalData.Settings.CONTROL_SCHEME.VIRTUAL_PAD)
 		{
 			if (GameInput.GetAxis(GameConstants.AXIS_SPEED_BOOST) > 0 || VirtualAxisBoost > 0)
 			{

@@ -1045,7 +1045,7 @@ public class GlobalData
 
     public class Settings
     {
-        public enum CONTROL_SCHEME{ VIRTUAL_PAD, TOUCHSCREEN, INPUT, INPUT_VIRTUAL_JOYSTICK_LEFT };
+        public enum CONTROL_SCHEME{ VIRTUAL_PAD, TOUCHSCREEN, INPUT };
         public enum Type { VOLUME, CONTROL_SCHEME, COUNT };
 
         private const string KEY_VOLUME = "VOLUME";

@@ -111,8 +111,8 @@ public class LevelManager : MonoBehaviour
 
 	public static float PlayerTimeScale = 1f;
 	/// <summary>
-	/// Time.timeScale saved by FreezeGameplay and restored by UnfreezeGameplay; freezing twice
-	/// without unfreezing in between would save 0 and leave the game frozen.
+	/// Time.timeScale saved by FreezeGameplay and restored by UnfreezeGameplay; freezing while
+	/// already frozen keeps the speed saved before.
 	/// </summary>
 	public static float GlobalTimeScale = 1f;
 	public static float EnemyTimeScale = 1f;
@@ -760,7 +760,10 @@ public class LevelManager : MonoBehaviour
 
 	void FreezeGameplay()
 	{
-		GlobalTimeScale = Time.timeScale;
+		if (Time.timeScale > 0)
+		{
+			GlobalTimeScale = Time.timeScale;
+		}
 		Time.timeScale = 0;
 	}
 

@@ -155,6 +155,7 @@ public class UIPowerSlot : MonoBehaviour {
     {
         // Each use costs the power's own charges value, not one.
         chargesLeft -= powerUpProperties.charges;
+        GlobalData.PlayerStats.powerCharges[(int)powerUpProperties.type] = chargesLeft;
 
         cdTimer = LevelManager.Tick;
         cooldown.fillAmount = 1;

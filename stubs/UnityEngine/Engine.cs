@@ -131,7 +131,8 @@ namespace UnityEngine
                 if (m.running && !m.destroyed) Call(m, method);
         }
 
-        static void RunStarts()
+        /// <summary>Calls Start on every behaviour that is on and has not started; the host calls it before pointer input.</summary>
+        public static void RunStarts()
         {
             MonoBehaviour[] l;
             while ((l = Components().OfType<MonoBehaviour>().Where(m => m.running && !m.startCalled).ToArray()).Length > 0)

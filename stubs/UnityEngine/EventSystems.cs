@@ -142,10 +142,10 @@ namespace UnityEngine.EventSystems
             Send<IPointerUpHandler>(go, h => h.OnPointerUp(e));
         }
 
+        /// <summary>The end of a tap whose Down came a frame before: up, then the click if the object is still there.</summary>
         public static void Click(GameObject go)
         {
             if (!Reachable(go)) return;
-            Down(go);
             Up(go);
             if (!go.activeInHierarchy) return;
             var e = Data(go);

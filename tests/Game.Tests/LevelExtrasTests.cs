@@ -124,6 +124,30 @@ public class LevelExtrasTests
     }
 
     [Fact]
+    public void ThePowersChargesLeftAtTheLevelsEndAreShownInTheWarRoomAndSaved()
+    {
+        string path;
+        int left;
+        using (TestGame g = Play(1, () => { Slots(P.MAGIC_MISSILE, 3); S.currentWave = 5; }))
+        {
+            path = g.DataPath;
+            int before = Slot(1).ChargesLeft();
+            g.Do("press POW_SLOT_1");
+            Fell(g, 30);
+            g.Do("wait 13.2");
+            left = Slot(1).ChargesLeft();
+            Assert.True(left > 0 && left < before);
+            g.Do("click SummaryNext", "wait 4");
+            Assert.Equal(left.ToString(), GameHost.Find("PowerUpOffensive/Charges").GetComponent<UnityEngine.UI.Text>().text);
+        }
+        using (TestGame g = new TestGame(path))
+        {
+            g.Do("wait 4", "press Fire1", "wait 0.5");
+            Assert.Equal(left.ToString(), GameHost.Find("PowerUpOffensive/Charges").GetComponent<UnityEngine.UI.Text>().text);
+        }
+    }
+
+    [Fact]
     public void DefensivePowerUpsRepairRestockCureShieldTheCartGuardTheBarnAndSlowTheEnemies()
     {
         using (TestGame g = Play(2, () => Slots(P.NONE, 20, P.HEAL)))

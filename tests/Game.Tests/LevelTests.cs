@@ -95,6 +95,23 @@ public class LevelTests
     }
 
     [Fact]
+    public void VirtualPadChosenInThePauseMenuShowsTheUpDownButtonsThatMoveTheCartAndADoubleTapBoosts()
+    {
+        using (TestGame g = Play())
+        {
+            g.Do("press Pause", "wait 1", "click VirtualPad", "click PauseClose", "wait 1");
+            Assert.Null(GameHost.Find("touch_pad"));
+            float top = CartY;
+            g.Do("down button_down", "wait 1", "up button_down");
+            Assert.InRange(CartY, top - 53, top - 48);
+            g.Do("wait 1", "down button_up", "wait 2", "up button_up", "wait 1");
+            Assert.InRange(CartY, top - 1, top + 1);
+            g.Do("down button_down", "up button_down", "down button_down", "wait 1", "up button_down");
+            Assert.InRange(CartY, top - 155, top - 148);
+        }
+    }
+
+    [Fact]
     public void FiringSpendsTheThreeShotMagazineAtTheCooldownAndReloadRefillsIt()
     {
         using (TestGame g = Play())

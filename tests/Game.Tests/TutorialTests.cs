@@ -43,6 +43,22 @@ public class TutorialTests
     }
 
     [Fact]
+    public void APauseRightAfterGoThatTheFirstMessageOpensOverResumesOnceClosedAndSkipped()
+    {
+        using (TestGame g = new TestGame())
+        {
+            g.Do("wait 4", "press Fire1", "wait 9", "press Pause", "wait 4");
+            Assert.Contains(Text("ID_TUTORIAL_INTRO"), g.Screen());
+            g.Do("click PauseClose", "wait 1", "click AssistantSkip", "wait 1");
+            float tick = LevelManager.Tick;
+            g.Do("wait 2");
+            Assert.Equal(1f, Time.timeScale);
+            Assert.True(LevelManager.Tick > tick);
+            Assert.DoesNotContain("GO!", g.Screen());
+        }
+    }
+
+    [Fact]
     public void AFinishedGroupIsSavedIsNotShownAgainAndTheTitleThenGoesToTheWarRoom()
     {
         string path;
