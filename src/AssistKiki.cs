@@ -9,7 +9,7 @@ public class AssistKiki : AssistUpgrade
     [SerializeField]
     private Transform lineOfSight;
 
-    private Transform target;
+    private Vector3 target;
 
     // Start is called before the first frame update
     private void Start()
@@ -39,7 +39,7 @@ public class AssistKiki : AssistUpgrade
                     ammo--;
                     // ThrowProjectile aims at this stored position later, so ammo is spent when
                     // the attack starts, not when the arrow spawns.
-                    target = e.transform;
+                    target = e.transform.position;
                     animator.SetTrigger("ATTACK");
                     timer = LevelManager.Tick;
                 }
@@ -53,6 +53,6 @@ public class AssistKiki : AssistUpgrade
 
         ProjectileStraight ps = arrow.GetComponent<ProjectileStraight>();
         ps.owner = GameConstants.Owner.PLAYER;
-        ps.SetTarget(target.position);
+        ps.SetTarget(target);
     }
 }

@@ -690,12 +690,12 @@ public class CageControls : MonoBehaviour
             if (randomP == 0)
             {
                 bullet.SetDirection(new Vector3(GameConstants.DIRECTION_WEST, GameConstants.DIRECTION_NORTH));
-                bullet.SetTarget(new Vector3(CameraControls.screenLowerLeft.x - 100, bulletSource.position.y + Random.Range(bulletSource.position.y+50f, CameraControls.screenUpperRight.y)));
+                bullet.SetTarget(new Vector3(CameraControls.screenLowerLeft.x - 100, Random.Range(bulletSource.position.y+50f, CameraControls.screenUpperRight.y)));
             }
             else
             {
                 bullet.SetDirection(new Vector3(GameConstants.DIRECTION_WEST, GameConstants.DIRECTION_SOUTH));
-                bullet.SetTarget(new Vector3(CameraControls.screenLowerLeft.x - 100, bulletSource.position.y + Random.Range(bulletSource.position.y - 50f, CameraControls.screenLowerLeft.y)));
+                bullet.SetTarget(new Vector3(CameraControls.screenLowerLeft.x - 100, Random.Range(bulletSource.position.y - 50f, CameraControls.screenLowerLeft.y)));
             }
         } else { 
 		bullet.SetDirection(Vector3.left);

@@ -88,7 +88,7 @@ public class Cannon : BuildObject
             if(!targetPositionRemembered.Equals(target.position))
             {
                 targetPositionRemembered = target.position;
-                Quaternion look = Quaternion.LookRotation(target.position, barrel.TransformDirection(Vector3.up));
+                Quaternion look = Quaternion.LookRotation(target.position - barrel.position, barrel.TransformDirection(Vector3.up));
                 // Keeps only the z and w parts so the barrel turns in the 2D plane only.
                 targetRotation = new Quaternion(0, 0, look.z, look.w);
                 percent = 0f;

@@ -60,9 +60,8 @@ public class Collideable : MonoBehaviour
 
     void Update()
     {
-        // Checks exactly zero; hit damage is clamped at zero, but DamageOverTime can drive life
-        // below it.
-        if(life == 0 && !indestructible)
+        // Hit damage is clamped at zero, but DamageOverTime can drive life below it.
+        if(life <= 0 && !indestructible)
         {
             if(prefabDestroyEffect != null)
             {

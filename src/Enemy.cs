@@ -720,7 +720,7 @@ public class Enemy : MonoBehaviour
 
 		if(mount != null)
 		{
-			if(mount.Rider.IsMounted)
+			if(mount.Rider.IsMounted && !demoMode)
 			{
 				Grid.levelSummary.summaryWindow.AddEnemyToCount(mount.Rider);
 			}
@@ -888,7 +888,7 @@ public class Enemy : MonoBehaviour
 			Barn barn = other.GetComponent<Barn>();
 			GameObject go = barn.StealResource(properties.resourceDamage, !demoMode);
 
-			if(gameObject != null)
+			if(go != null)
 			{
 				GameObject item = (GameObject)Instantiate(go, carryItemSource.position, Quaternion.identity);
 				item.transform.SetParent(carryItemSource);

@@ -104,6 +104,9 @@ public class EnemyManager : MonoBehaviour {
 
 		if (!spawning)
 		{
+			// Enemies that died or left the field no longer count as active.
+			enemyListActive.RemoveAll(e => e == null || !e.gameObject.activeInHierarchy);
+
 			// Spawn when the random gap since the last batch has passed, or at once when the field
 			// is empty and generateWhenEmpty is set.
 			if ((LevelManager.Tick - spawnTimer >= spawnNext) || ((enemyListActive.Count == 0) && generateWhenEmpty))

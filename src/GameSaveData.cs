@@ -177,7 +177,7 @@ public class GameSaveData
             if (index >= count)
                 return string.Empty;
 
-            return entries[index].getValue();
+            return entries[index].getValue() ?? string.Empty;
         }
 
         public void setEntry(int index, string newVal)
@@ -259,7 +259,7 @@ public class GameSaveData
 
     public void LoadData()
     {
-        string buffer = string.Empty;
+        string buffer = PlayerPrefs.GetString(KEY_SAVE_DATA);
 
         if (buffer.Length > 0)
         {

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Security.Cryptography;
 using System.Collections.Generic;
@@ -59,11 +60,13 @@ public class GlobalData
         if(File.Exists(Application.persistentDataPath + "/gamesavedata.gmw"))
         {
             BinaryFormatter bf = new BinaryFormatter();
+            bf.Binder = new SaveDataBinder();
 
-            FileStream fs = File.Open(Application.persistentDataPath + "/gamesavedata.gmw", FileMode.Open);
-            GameSaveData gsd = (GameSaveData)bf.Deserialize(fs);
-            gameSaveData.ImportGameSaveData(gsd);
-            fs.Close();
+            using (FileStream fs = File.Open(Application.persistentDataPath + "/gamesavedata.gmw", FileMode.Open))
+            {
+                GameSaveData gsd = (GameSaveData)bf.Deserialize(fs);
+                gameSaveData.ImportGameSaveData(gsd);
+            }
             gameSaveData.TestDataBlocks();
 
             if( gameSaveData.dataBlock[(int) GameSaveData.DataBlockId.CURRENCIES].loaded)
@@ -99,6 +102,25 @@ public class GlobalData
 
         /* This is stored in PlayerPrefs so dont worry if it doesnt exist in gameSaveData */
         GlobalData.Settings.LoadFromData();
+    }
+
+    /// <summary>
+    /// The save file may only hold the save data's own types; any other type stops the load.
+    /// </summary>
+    private sealed class SaveDataBinder : SerializationBinder
+    {
+        static readonly Type[] saveTypes = { typeof(GameSaveData), typeof(GameSaveData.DataBlock), typeof(GameSaveData.DataBlock[]),
+            typeof(GameSaveData.Entry), typeof(GameSaveData.Entry[]) };
+
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            foreach (Type t in saveTypes)
+            {
+                if (t.FullName == typeName)
+                    return t;
+            }
+            throw new SerializationException("Unexpected type in save data: " + typeName);
+        }
     }
 
     public static void StoreToSaveData()

@@ -25,7 +25,7 @@ public class OneShotEffect : MonoBehaviour
 
     void OnEnable()
     {
-
+        hasPlayedSound = false;
     }
 
 	// Update is called once per frame

@@ -44,11 +44,12 @@ public class PowerupChargeOrb : MonoBehaviour
         }
 
         state = State.PhaseOne;
-        // Both offsets fall in 25..50, so the first stop is between (25,25) and (50,50).
+        // Both offsets fall in 25..50, so the first stop is between (25,25) and (50,50) from the
+        // spawn position.
         float x = Random.Range(MIN_DISTANCE,MAX_DISTANCE);
         float y = Random.Range(MIN_DISTANCE,MAX_DISTANCE);
 
-        targetPosition = new Vector2(x,y);
+        targetPosition = transform.position + new Vector3(x,y);
 
         phaseTwoWait = Random.Range(0.09f,0.3f);
 

@@ -197,7 +197,7 @@ public class Projectile: MonoBehaviour
 
 		}
 
-		// Ground removal happens only when a hit effect exists.
+		// The hit effect, when there is one, stays on the ground.
 		if(other.CompareTag(TAG_GROUND) && dieOnGroundCollision)
 		{
 			if(hitEffect != null)
@@ -205,9 +205,9 @@ public class Projectile: MonoBehaviour
 				hitEffect.transform.position = transform.position;
 				hitEffect.transform.SetParent(other.transform);
 				hitEffect.SetActive(true);
-
-				Grid.graveyard.AddToGraveyard(gameObject);	
 			}
+
+			Grid.graveyard.AddToGraveyard(gameObject);	
 		}
 	}
 	#endregion

@@ -160,10 +160,9 @@ public class ProjectileStraight : Projectile
 
         if (!TargetReached)
         {
-            if (homing)
+            if (homing && targetObject != null)
             {
-                // Homing re-reads the target position each frame; the target object must still
-                // exist.
+                // Homing re-reads the target position each frame while there is a target object.
                 dest = targetObject.transform.position;
                 SetOrientation();
 
@@ -194,6 +193,7 @@ public class ProjectileStraight : Projectile
     {
         // Negates the destination coordinates themselves, mirroring through the world origin.
         dest = new Vector3(-dest.x, -dest.y, dest.z);
+        homing = false;
         SetOrientation();
         SetDirection(new Vector2(-direction.x,1));
         owner = collideable.owner;
@@ -211,6 +211,7 @@ public class ProjectileStraight : Projectile
         dest = new Vector2(xx, yy);
 
         dest += transform.position;
+        homing = false;
 
         SetOrientation();
     }

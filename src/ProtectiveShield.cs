@@ -49,7 +49,7 @@ public class ProtectiveShield : MonoBehaviour
 				{
 					timer = 0;
 					// Counts whole seconds, so timeouts resolve to one-second steps.
-					InvokeRepeating("Timer",0,1f);
+					InvokeRepeating("Timer",1f,1f);
 				}
 			}
 			break;

@@ -48,6 +48,8 @@ public class UIContinueWindow : MonoBehaviour
     {
         SoundManager.PlaySfx(SoundManager.SfxIndex.CURSOR2, 0.5f);
         GlobalData.Currencies.DeductCurrency(GlobalData.Currencies.Type.GEM, gemCost);
+        // One continue per Show; Show checks the balance again.
+        buttonGems.interactable = false;
         // The cost is raised after deducting, so the next Show displays the higher price.
         gemCost += 2;
         Result = true;      

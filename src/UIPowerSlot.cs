@@ -80,6 +80,7 @@ public class UIPowerSlot : MonoBehaviour {
 			SoundManager.PlaySfx(SoundManager.SfxIndex.CHARGE_UP, 0.5f);
 			chargesLeft = charge;
 			chargeText.text = chargesLeft.ToString();
+			GlobalData.PlayerStats.powerCharges[(int)powerUpProperties.type] = chargesLeft;
 		}
 	}
 
@@ -99,8 +100,9 @@ public class UIPowerSlot : MonoBehaviour {
 
 	public void AssignPower(PowerupData p, int charges = 0)
 	{
-		// Zero means keep the count currently shown, so chargeText must always hold a plain
-		// integer.
+		// Zero means a collected orb: keep the count currently shown, so chargeText must always
+		// hold a plain integer, and add the per-orb bonus. Other charges are restored as given.
+		bool collected = (charges == 0);
 		if (charges == 0)
 		{
 			charges = int.Parse(chargeText.text);
@@ -127,6 +129,11 @@ public class UIPowerSlot : MonoBehaviour {
 		if (p.type == PowerupData.POWERUP_TYPE.DEFENSIVE)
 		{
 			additionalChargePerOrb = GlobalData.PlayerStats.defensivePowerUpOrbCount;
+		}
+
+		if (!collected)
+		{
+			additionalChargePerOrb = 0;
 		}
 
 		// Adds the per-orb bonus but never drops below the given charges, even when those already

@@ -145,7 +145,7 @@ public class VirtualButton : MonoBehaviour,IPointerEnterHandler, IPointerExitHan
 		{
 			// Looked up each frame until found, since the "cage" object may appear after this
 			// button; handlers before then would throw on null.
-			cageControls = GameObject.Find("cage").GetComponent<CageControls>();
+			cageControls = GameObject.Find("cage")?.GetComponent<CageControls>();
 		}
 	}
 }

@@ -69,7 +69,7 @@ public class VirtualGamepad : MonoBehaviour
 		{
 			// Retries each frame until the "cage" object exists; button callbacks before that
 			// would throw on null.
-			cageControls = GameObject.Find("cage").GetComponent<CageControls>();
+			cageControls = GameObject.Find("cage")?.GetComponent<CageControls>();
 		}
 	}
 }

@@ -77,16 +77,20 @@ public class LevelExtrasTests
             Assert.Equal(GlobalData.PowerLoadOut.offensiveLoadOut[(index + 1) % 3], S.powerUp[0]);
             Assert.Equal(3, Slot(1).ChargesLeft());
             Assert.Equal("3", GameHost.Find("slot_pow_1/icon/charges").GetComponent<UnityEngine.UI.Text>().text);
+            Vector3 at = new Vector3(-300, 100, 0);
+            GameObject orb = Object.Instantiate(Grid.prefabFactory.powerUpChargeOrbOffensive, at, Quaternion.identity);
+            g.Do("wait 0.2");
+            Assert.InRange(Vector3.Distance(orb.transform.position, at), 0, 75);
         }
     }
 
     [Fact]
     public void ASlotAddsEachDropsOrbChargesUpToItsCap()
     {
-        using (TestGame g = Play(1, () => { Slots(P.MAGIC_MISSILE, 40, P.HEAL); Cards(UpgradeCardData.CARD_ID.RED_CHARGE_UP); }))
+        using (TestGame g = Play(1, () => { Slots(P.MAGIC_MISSILE, 44, P.HEAL); Cards(UpgradeCardData.CARD_ID.RED_CHARGE_UP); }))
         {
             Assert.Equal(44, Slot(1).ChargesLeft());
-            Assert.Equal(43, Slot(2).ChargesLeft());
+            Assert.Equal(44, Slot(2).ChargesLeft());
             Panel.AssignPower(Grid.dataFactory.FindPowerUpbyId(P.POWER_BURST), 0);
             Panel.AssignPower(Grid.dataFactory.FindPowerUpbyId(P.POWER_BURST), 0);
             Assert.Equal(P.POWER_BURST, S.powerUp[0]);
@@ -103,7 +107,7 @@ public class LevelExtrasTests
             Assert.Equal(3, Count("magic_missile"));
             g.Do("press POW_SLOT_1");
             Assert.Equal(3, Count("magic_missile"));
-            Assert.Equal(5, Slot(1).ChargesLeft());
+            Assert.Equal(2, Slot(1).ChargesLeft());
             var shots = new (P id, string prefab, int count)[] { (P.MAGIC_MISSILE_II, "magic_missile", 2), (P.POWER_BURST, "power_burst", 1),
                 (P.WIND_BLADE, "wind_blade", 1), (P.ELECTRO_ORB, "electro_orb", 1), (P.CHAIN_LIGHTNING, "chain_lightning", 1),
                 (P.WIND_BOOMERANG, "wind_boomerang", 1), (P.FLAME_THROW, "flame", 1) };
@@ -183,6 +187,30 @@ public class LevelExtrasTests
     }
 
     [Fact]
+    public void TheCartsShellLastsItsWholeDuration()
+    {
+        using (TestGame g = Play(1, () => Slots(P.NONE, 5, P.SHELL)))
+        {
+            g.Do("press POW_SLOT_2", "wait 14.9");
+            Assert.NotNull(GameHost.Find("cage").GetComponentInChildren<ProtectiveShield>());
+            g.Do("wait 1.2");
+            Assert.Null(GameHost.Find("cage").GetComponentInChildren<ProtectiveShield>());
+        }
+    }
+
+    [Fact]
+    public void OnAnEmptyFieldTheNextEnemyComesAtOnce()
+    {
+        using (TestGame g = Play(1, () => { Only(E.GREEN, 2); EnemyManager.SpawnCountMatrix w = Grid.prefabFactory.listBackground[0].GetComponent<Background>().enemyManager[0].spawnCountMatrix[0]; w.minSpawnCount = w.maxSpawnCount = 1; }, 10))
+        {
+            Enemy first = Enemies().Single();
+            first.collideablePart.life = 0;
+            g.Do("wait 6");
+            Assert.Contains(Enemies(), e => e != first);
+        }
+    }
+
+    [Fact]
     public void AssistantCardsThrowTrapsShootArrowsAndLaunchBouldersAndPassiveCardsActAtTheirMark()
     {
         var seen = new HashSet<string>();
@@ -209,6 +237,7 @@ public class LevelExtrasTests
         using (TestGame g = Play(1, () => { Slots(P.MAGIC_MISSILE, 1); Cards(UpgradeCardData.CARD_ID.RECHARGE_50); }))
         {
             Assert.Equal(25, Slot(1).ChargesLeft());
+            Assert.Equal(25, S.powerCharges[0]);
             Assert.False(Slot(2).IsOccupied());
         }
     }
@@ -282,6 +311,20 @@ public class LevelExtrasTests
             Assert.Equal(0, Count("bullet"));
             Assert.True(ball.activeInHierarchy);
             Assert.Equal(100f, ball.GetComponent<Rigidbody2D>().velocity.y, 1);
+            Projectile rock = Throw(E.ALCHEMIST, new Vector3(-300, 0, 0), 0);
+            rock.prefabHitEffect = null;
+            g.Do("wait 3");
+            Assert.False(rock.gameObject.activeInHierarchy);
+        }
+        using (TestGame g = Play(2, () => Only(E.BLUEGREEN, 1, 2)))
+        {
+            Collideable shield = Enemies().Single(e => e.properties.enemyType == E.BLUEGREEN).GetComponentsInChildren<Collideable>().Single(c => c.reaction == Collideable.CollisionReaction.DEFLECTS);
+            shield.life = 1;
+            DamageOverTime burn = new GameObject("burn").AddComponent<DamageOverTime>();
+            burn.damage = 2; burn.interval = 1;
+            burn.transform.SetParent(shield.transform);
+            g.Do("wait 0.2");
+            Assert.False(shield.gameObject.activeInHierarchy);
         }
     }
 

@@ -204,7 +204,7 @@ public class LevelTests
             Assert.Equal(0f, Time.timeScale);
             Assert.Contains("Continue?\n2\n", g.Screen());
             Assert.False(GameHost.Find("WatchAd").GetComponent<Button>().interactable);
-            g.Do("click UseGems", "wait 4");
+            g.Do("click UseGems", "click UseGems", "wait 4");
             Assert.Equal(5, C.GetCurrency(C.Type.GEM));
             Assert.Equal(30f, GlobalData.PlayerStats.life);
             Assert.Equal(LevelManager.Phase.PLAY, Level.CurrentPhase);
