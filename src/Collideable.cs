@@ -60,8 +60,8 @@ public class Collideable : MonoBehaviour
 
     void Update()
     {
-        // Hit damage is clamped at zero, but DamageOverTime can drive life below it.
-        if(life <= 0 && !indestructible)
+        // Checks exactly zero; hit damage and DamageOverTime both stop life at zero.
+        if(life == 0 && !indestructible)
         {
             if(prefabDestroyEffect != null)
             {

@@ -45,10 +45,10 @@ public class DamageOverTime : MonoBehaviour
             Instantiate(collideable.prefabHitEffect, collideable.transform.position, Quaternion.identity);
         }
         
-        // Stops repeating once life is zero or below; the last hit can push life below zero.
+        // Stops repeating once life is zero; like a hit, the last one stops life at zero.
         if(collideable.life > 0)
         {
-            collideable.life -= damage;
+            collideable.life = Mathf.Clamp(collideable.life - damage, 0, collideable.life);
         }
         else
         {
