@@ -131,13 +131,13 @@ public class GameAssistant : MonoBehaviour
 		if (collider != null)
 		{	
 			center = Camera.main.WorldToScreenPoint(collider.bounds.center);
-			Vector3 ext = Camera.main.WorldToScreenPoint(collider.bounds.extents);
+			Vector3 ext = Camera.main.WorldToScreenPoint(collider.bounds.max) - center;
 			finalExtents = new Vector2(ext.x * MAGIC_NUMBER, ext.y * MAGIC_NUMBER);
 		}
 		else if (collider3D != null)
 		{	
 			center = Camera.main.WorldToScreenPoint(collider3D.bounds.center);
-			Vector3 ext = Camera.main.WorldToScreenPoint(collider3D.bounds.extents);
+			Vector3 ext = Camera.main.WorldToScreenPoint(collider3D.bounds.max) - center;
 			finalExtents = new Vector2(ext.x * MAGIC_NUMBER, ext.y * MAGIC_NUMBER);
 		}
 		else if (rect != null)
@@ -149,7 +149,7 @@ public class GameAssistant : MonoBehaviour
 		else if (sprite != null)
 		{
 			center = Camera.main.WorldToScreenPoint(target.transform.position);
-			Vector3 s = Camera.main.WorldToScreenPoint(sprite.bounds.size);
+			Vector3 s = Camera.main.WorldToScreenPoint(sprite.bounds.max) - Camera.main.WorldToScreenPoint(sprite.bounds.min);
 			finalExtents = new Vector2(s.x * MAGIC_NUMBER, s.y * MAGIC_NUMBER);
 		}
 		else

@@ -96,12 +96,15 @@ public class GameAssistantWindow : MonoBehaviour
 		SoundManager.PlaySfx(SoundManager.SfxIndex.DIALOG_POP, .5f);
 
 
-		this.skipButton.SetActive(true);
+		this.skipButton.SetActive(skip != null);
 	}
 	
+	/// <summary>
+	/// A window never shown has nothing to hide, and its panel animator has not woken yet.
+	/// </summary>
 	public void Hide()
 	{
-		if (this.gameObject != null)
+		if (this.gameObject != null && this.gameObject.activeSelf)
 		{
 			SoundManager.PlaySfx(SoundManager.SfxIndex.DIALOG_POP, .5f);
 			this.GetComponent<UIPanelAnimator>().Hide();

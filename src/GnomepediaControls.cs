@@ -54,9 +54,9 @@ public class GnomepediaControls : MonoBehaviour, IPointerDownHandler
             // speed depends on frame rate. Example: 100 units away becomes 80 after one frame and
             // 64 after two.
             contentContainer.localPosition = Vector3.Lerp(contentContainer.localPosition, ScrollPosition, SCROLL_TIME);
-            // Auto scroll stops only on an exact match here. Earlier, a pointer press or a drag
-            // clears it.
-            if (contentContainer.localPosition.Equals(ScrollPosition))
+            // Auto scroll stops within 0.01 units, since the fractional step can stall just short
+            // of the target. Earlier, a pointer press or a drag clears it.
+            if (Vector3.Distance(contentContainer.localPosition, ScrollPosition) < 0.01f)
             {
                 AutoScroll = false;
             }

@@ -73,8 +73,9 @@ public class GnomepediaThumbnail : Selectable, IBeginDragHandler, IDragHandler, 
         
     }
 
-    void OnEnable()
+    protected override void OnEnable()
     {
+        base.OnEnable();
         if (defaultSelected)
         {
             EventSystem.current.SetSelectedGameObject(gameObject);

@@ -121,7 +121,7 @@ public class PauseMenu : GridComponent
                     {
                         ScreenshotModeOnLv1();
                     }
-                    else if (GameInput.GetButtonDown(GameConstants.AXIS_GAMEPAD_X))
+                    else if (menuType == TYPE.PAUSE && GameInput.GetButtonDown(GameConstants.AXIS_GAMEPAD_X))
                     {
                         AskQuit();
                     }

@@ -43,7 +43,7 @@ public class PowerUpMenu : MonoBehaviour
 		PowerUpList.ItemSelected += ShowPowerUpDetails;
 		UITabbedMenu.TabSelected += SwitchType;
 		// Deferred slightly so the list has populated before the first item is selected.
-		Invoke("SetDefaultSelection",0.01f);
+		Invoke("SetDefaultSelection",0.1f);
 
 		state = STATES.MENU;
 	}

@@ -378,7 +378,7 @@ public class StringTable : Enumeration {
 			var distLine = string.Empty;
 			wrappedStr = string.Empty;
 			for (int i = 0; i < words.Length; i++)
-				if (distLine.Length + words[i].Length + 1 <= charsPerLine) {
+				if (distLine.Length == 0 || distLine.Length + words[i].Length + 1 <= charsPerLine) {
 					wrappedStr = wrappedStr + words[i] + " ";
 					distLine = distLine + words[i] + " ";
 				} else {

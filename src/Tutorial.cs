@@ -242,6 +242,8 @@ public class Tutorial : MonoBehaviour
 	public void SaveTutorialGroup(TutorialGroup id)
 	{
 		this.finished = true;
+		// The group is over, so a repeated Notify finds no active entry.
+		this.activeEntry = INACTIVE;
 		int mask = (int) id;
 		Tutorial.saveState |= (1 << mask);
 		Tutorial.inProgress = false;
@@ -760,10 +762,15 @@ public class Tutorial : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Runs after the delay; an abort during pre events leaves the window unshown.
+	/// Runs after the delay; an abort during the delay or pre events leaves the window unshown.
 	/// </summary>
 	private void StartTutorial()
 	{
+		if (this.aborted)
+		{
+			return;
+		}
+
 		Tutorial.inProgress = true;
 		Debug.Log("Pre events...");
 

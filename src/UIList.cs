@@ -57,6 +57,7 @@ public class UIList : MonoBehaviour {
         if (itemList == null) {
             itemList = new List<UIListItem>(listContainer.GetComponentsInChildren<UIListItem>());
         }
+        itemCount = itemList.Count;
     }
 
     protected virtual void Start() {
@@ -82,8 +83,7 @@ public class UIList : MonoBehaviour {
     			// nothing.
     			if (GameInput.GetAxis(ListDirection == Direction.Vertical ? GameConstants.AXIS_VERTICAL_UI : GameConstants.AXIS_HORIZONTAL_UI) >= 1f) {
                     SoundManager.PlaySfx(SoundManager.SfxIndex.CURSOR1, 0.5f);
-                    // Clamp keeps the index inside 0..itemCount-1; itemCount is never set here, so
-                    // an itemCount of zero leaves the range empty.
+                    // Clamp keeps the index inside 0..itemCount-1.
                     selectedItemIndex = Mathf.Clamp(selectedItemIndex - modifier, 0, itemCount - 1);
                     itemList[selectedItemIndex].Select();
     		    }

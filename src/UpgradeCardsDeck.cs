@@ -131,9 +131,9 @@ public class UpgradeCardsDeck : MonoBehaviour
                             else
                             {
                                 PreviousPage(false);
-                                // After stepping back a page, the index is -1, so adding 3 lands
+                                // After stepping back a page, the index is -1, so adding 4 lands
                                 // on the last slot of that page.
-                                activeSlotIndex += (CARDS_PER_PAGE - 1);
+                                activeSlotIndex += CARDS_PER_PAGE;
                             }
                         }
 
@@ -243,6 +243,7 @@ public class UpgradeCardsDeck : MonoBehaviour
         buttonNext.gameObject.SetActive(pageCount > 1 && (page+1) < pageCount);
         buttonPrevious.gameObject.SetActive(page > 0);
 
+        activeSlots = -1;
         for (int slotIndex = 0; slotIndex < CARDS_PER_PAGE; slotIndex++)
         {
             int cardIndex = slotIndex + (CARDS_PER_PAGE * page);
@@ -260,8 +261,7 @@ public class UpgradeCardsDeck : MonoBehaviour
             }
         }
 
-        // If the page has no cards activeSlots keeps its previous value before this increment, so
-        // it is only meaningful when at least one card was assigned.
+        // A page with no cards leaves -1 here, so the increment gives 0.
         activeSlots++;
 
         if (updateCursor)
@@ -294,6 +294,12 @@ public class UpgradeCardsDeck : MonoBehaviour
 
     public void OnClick_CardDetails()
     {
+        // A face with no cards leaves the cursor on an empty slot.
+        if (activeSlotIndex >= activeSlots)
+        {
+            return;
+        }
+
         SoundManager.PlaySfx(SoundManager.SfxIndex.CURSOR2, 0.5f);
         // Card index is the slot plus the page offset; the details panel calls back into
         // OnClick_Assign to assign from there.
@@ -305,6 +311,11 @@ public class UpgradeCardsDeck : MonoBehaviour
 
     public void OnClick_Assign()
     {
+        if (activeSlotIndex >= activeSlots)
+        {
+            return;
+        }
+
         // Refuses a card whose face is already in another active slot, showing a warning and
         // waiting for it to close in Update.
         if (GlobalData.ActiveUpgrades.IsUpgradeFaceExist(upgradeCards[activeFaceIndex][activeSlotIndex + (CARDS_PER_PAGE * page)].face, forReplacement))

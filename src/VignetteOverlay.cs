@@ -65,6 +65,7 @@ public class VignetteOverlay : MonoBehaviour
     /// </summary>
     public void NewFocusTarget(Vector3 location, Vector2 size)
     {
+        StopAllCoroutines();
         targetSize = overlay.sizeDelta * 3.0f;
         currentSize = targetSize;
 
@@ -84,6 +85,7 @@ public class VignetteOverlay : MonoBehaviour
     /// </summary>
     public void ChangeFocusTarget(Vector3 location, Vector2 size)
     {
+        StopAllCoroutines();
         targetPosition = location;
         targetSize = size;
 

@@ -28,18 +28,19 @@ public class WarRoomBackground : MonoBehaviour
 
 	public void FadeIn()
 	{
+		StopAllCoroutines();
 		StartCoroutine(FadeInRoutine());
 	}
 	
 	public void FadeOut()
 	{
+		StopAllCoroutines();
 		StartCoroutine(FadeOutRoutine());
 	}
 
 	private IEnumerator FadeOutRoutine()
 	{
-		// Concurrent FadeIn and FadeOut are not stopped, so both could run at once and Done would
-		// follow whichever finishes last.
+		// FadeIn and FadeOut stop the fade still running, so Done follows the latest one.
 		Done = false;
 
 		while (image.color != Color.black)

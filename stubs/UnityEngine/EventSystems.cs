@@ -7,6 +7,7 @@ namespace UnityEngine.EventSystems
     public class UIBehaviour : MonoBehaviour
     {
         public virtual bool IsActive() => isActiveAndEnabled;
+        protected virtual void OnEnable() { }
     }
 
     public class BaseEventData

@@ -86,7 +86,7 @@ namespace UnityEngine.UI
             if (best != null) best.Select();
         }
 
-        internal override void EngineOnEnable() => live.Add(this);
+        protected override void OnEnable() => live.Add(this);
         internal override void EngineOnDisable() => live.Remove(this);
     }
 

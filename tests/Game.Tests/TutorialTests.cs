@@ -95,6 +95,22 @@ public class TutorialTests
             g.Do("click ClosePowerUps", "wait 0.5");
             Assert.DoesNotContain(Text("ID_POWERUP_MENU_10"), g.Screen());
             Assert.NotEqual(0, PlayerPrefs.GetInt("TUTORIAL") & 1 << (int)Tutorial.TutorialGroup.GROUP_POWERUP_MENU);
+
+            // Closing the menu again, while the upgrades' message shows, leaves that message.
+            g.Do("click Upgrades", "wait 1.5", "click CloseUpgrades", "wait 0.5", "click PowerUp", "wait 1", "click ClosePowerUps", "wait 0.5");
+            Assert.Contains(Text("ID_UPGRADES_MENU_1"), g.Screen());
+        }
+    }
+
+    [Fact]
+    public void AQuitToTheTitleBeforeTheFirstMessageLeavesTheWarRoomsMessageToShow()
+    {
+        using (TestGame g = new TestGame())
+        {
+            g.Do("wait 4", "press Fire1", "wait 9", "press Pause", "wait 0.5", "click PauseQuit", "wait 0.5", "click DialogYes", "wait 4");
+            Assert.Equal("title", Engine.activeScene);
+            g.Do("press Fire1", "wait 3");
+            Assert.Contains(Text("ID_WARROOM_INTERMISSION_1"), g.Screen());
         }
     }
 

@@ -206,6 +206,24 @@ public class WarRoomTests
     }
 
     [Fact]
+    public void ByKeysTheDeckStepsBackToThePreviousPagesLastCardAndAFaceWithNoCardsHasNoneToOpen()
+    {
+        using (TestGame g = Enter(() => Grid.dataFactory.upgradeCardsList.RemoveAll(c => c.face == UpgradeCardData.CARD_FACE.KIKI)))
+        {
+            g.Do("click Customization", "wait 0.3", "click Upgrades", "wait 0.3", "click UpgradeSlot0", "wait 0.3");
+            g.Do(Keys("HorizontalUI", 1, 4));
+            g.Do(Keys("HorizontalUI", -1, 1));
+            g.Do("press Submit", "wait 0.3");
+            Assert.Contains("Gold\n600\nRepair kits\n2\nSupply crates\n1\n", g.Screen());
+            string log = g.Do("click CloseCardInfo", "wait 0.3", "click TabKIKI");
+            log += g.Do(Keys("HorizontalUI", 1, 4));
+            log += g.Do("press Submit", "wait 0.3");
+            Assert.DoesNotContain("Exception", log);
+            Assert.Null(GameHost.Find("CardInfo"));
+        }
+    }
+
+    [Fact]
     public void CartSkinsUnlockOnlyWithEnoughGoldAndGemsAndTheEquippedOneIsSaved()
     {
         using (TestGame g = Enter())
@@ -259,6 +277,8 @@ public class WarRoomTests
             g.Do(Keys("HorizontalUI", -1, 1));
             g.Do(Keys("VerticalUI", -1, 1));
             Assert.Equal("Tinker", name.text);
+            g.Do("wait 2");
+            Assert.False(GameHost.Find("GnomepediaWindow").GetComponent<GnomepediaControls>().AutoScroll);
         }
     }
 
