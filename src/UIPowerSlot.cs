@@ -103,7 +103,7 @@ public class UIPowerSlot : MonoBehaviour {
 		// Zero means a collected orb: keep the count currently shown, so chargeText must always
 		// hold a plain integer, and add the per-orb bonus. Other charges are restored as given.
 		bool collected = (charges == 0);
-		if (charges == 0)
+		if (collected)
 		{
 			charges = int.Parse(chargeText.text);
 		}
