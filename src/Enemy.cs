@@ -320,7 +320,7 @@ public class Enemy : MonoBehaviour
 
 					for(int i = 0; i < parachuteSource.Length; i++)
 					{
-						GameObject tmp = (GameObject)Instantiate(prefabParachute, parachuteSource[i].position, Quaternion.identity);
+						GameObject tmp = Instantiate(prefabParachute, parachuteSource[i].position, Quaternion.identity);
 						tmp.transform.parent = mainBody;
 						parachute[i] = tmp.GetComponent<Parachute>();
 						airResist += parachute[i].windResistance;
@@ -529,7 +529,7 @@ public class Enemy : MonoBehaviour
 								// builders reuse the existing buildObject.
 								if(!buildObject)
 								{
-									GameObject tmp = (GameObject)Instantiate(properties.buildSettings.buildObject, buildSpot.position, Quaternion.identity);
+									GameObject tmp = Instantiate(properties.buildSettings.buildObject, buildSpot.position, Quaternion.identity);
 									tmp.transform.parent = buildSpot;
 									buildObject = tmp.GetComponent<BuildObject>();
 									buildTimer = LevelManager.Tick;
@@ -890,7 +890,7 @@ public class Enemy : MonoBehaviour
 
 			if(go != null)
 			{
-				GameObject item = (GameObject)Instantiate(go, carryItemSource.position, Quaternion.identity);
+				GameObject item = Instantiate(go, carryItemSource.position, Quaternion.identity);
 				item.transform.SetParent(carryItemSource);
 			}
 			hasStolenResource = true;
@@ -921,7 +921,7 @@ public class Enemy : MonoBehaviour
 
 	public void Throw()
 	{
-		GameObject go = (GameObject)Instantiate(properties.attackSettings.attackProjectile, bulletSource.position, Quaternion.identity);
+		GameObject go = Instantiate(properties.attackSettings.attackProjectile, bulletSource.position, Quaternion.identity);
 		Projectile p = go.GetComponent<Projectile>();
 		p.owner = GameConstants.Owner.ENEMY;
 		p.GetComponent<Rigidbody2D>().AddForce(properties.attackSettings.attackForce, ForceMode2D.Impulse);
@@ -1043,7 +1043,7 @@ public class Enemy : MonoBehaviour
 	{
 		if(statusBubble == null)
 		{
-			GameObject obj = (GameObject)Grid.graveyard.CreateObject(Grid.prefabFactory.statusBubble, true);
+			GameObject obj = Grid.graveyard.CreateObject(Grid.prefabFactory.statusBubble, true);
 			statusBubble = obj.GetComponent<EnemyStatusBubble>();
 
 			obj.transform.SetParent(statusBubblePosition, false);

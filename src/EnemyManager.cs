@@ -210,7 +210,7 @@ public class EnemyManager : MonoBehaviour {
 		for(int i = 0; i < enemyCount; i++)
 		{
 			Enemy enemy = enemyListPool[UnityEngine.Random.Range(0, enemyListPool.Count)];
-			GameObject enemyObject = (GameObject)Instantiate(enemy.gameObject, transform.position, Quaternion.identity);
+			GameObject enemyObject = Instantiate(enemy.gameObject, transform.position, Quaternion.identity);
 			
 			
 			Enemy newEnemy = enemyObject.GetComponent<Enemy>();

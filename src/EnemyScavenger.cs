@@ -32,7 +32,7 @@ public class EnemyScavenger : MonoBehaviour
     /// </summary>
     public void ThrowProjectile()
     {
-        GameObject projectile = (GameObject)Instantiate(absorberBallPrefab, absorberBallSource.position, Quaternion.identity);
+        GameObject projectile = Instantiate(absorberBallPrefab, absorberBallSource.position, Quaternion.identity);
         Rigidbody2D rb2D = projectile.GetComponent<Rigidbody2D>();
 
         Vector2 force = new Vector2(Random.Range(throwForceMin.x, throwForceMax.x), Random.Range(throwForceMin.y, throwForceMax.y));

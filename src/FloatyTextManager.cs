@@ -34,7 +34,7 @@ public class FloatyTextManager : MonoBehaviour {
 	
 	public void ShowPoints(int value, Vector3 position)
 	{
-		GameObject floatyText = (GameObject)Instantiate(prefabFloatyText, position, Quaternion.identity);
+		GameObject floatyText = Instantiate(prefabFloatyText, position, Quaternion.identity);
 		floatyText.transform.SetParent(parent, false);
 		
 		floatyText.GetComponentInChildren<Text>().text = value.ToString();
@@ -44,7 +44,7 @@ public class FloatyTextManager : MonoBehaviour {
 	
 	public void ShowHeal(int value, Vector3 position)
 	{
-		GameObject floatyText = (GameObject)Instantiate(prefabFloatyText, position, Quaternion.identity);
+		GameObject floatyText = Instantiate(prefabFloatyText, position, Quaternion.identity);
 		floatyText.transform.SetParent(parent, false);
 		
 		floatyText.GetComponentInChildren<Text>().text = "+" + value.ToString();
@@ -54,7 +54,7 @@ public class FloatyTextManager : MonoBehaviour {
 	
 	public void ShowRestock(int value, Vector3 position)
 	{
-		GameObject floatyText = (GameObject)Instantiate(prefabFloatyText, position, Quaternion.identity);
+		GameObject floatyText = Instantiate(prefabFloatyText, position, Quaternion.identity);
 		floatyText.transform.SetParent(parent, false);
 		
 		floatyText.GetComponentInChildren<Text>().text = "+" + value.ToString();
@@ -64,7 +64,7 @@ public class FloatyTextManager : MonoBehaviour {
 	
 	public void ShowFloatyTextWithIcon(string text, Vector3 position, ICONS icon)
 	{
-		GameObject floatyText = (GameObject)Instantiate(prefabFloatyText, position, Quaternion.identity);
+		GameObject floatyText = Instantiate(prefabFloatyText, position, Quaternion.identity);
 		floatyText.transform.SetParent(parent, false);
 		
 		floatyText.GetComponentInChildren<Text>().text = text;
