@@ -329,7 +329,7 @@ public class CageControls : MonoBehaviour
 		// s rather than exactly 0.55 s later.
 		if (LevelManager.Tick - bulletReloadTimer >= bulletReload)
 		{
-			if (bulletCount < 3)
+			if (bulletCount < maxBulletCount)
 			{
 				bulletCount++;
 			}
@@ -410,7 +410,7 @@ public class CageControls : MonoBehaviour
 			{
 				// The orbit centre is placed at a random x between -80 and 0, level with the
 				// staff.
-				SpawnOrbittingEllipticalProjectile(new Vector3(Random.Range(-80f, 0f), bulletSource.position.y, 0));
+				SpawnOrbitingEllipticalProjectile(new Vector3(Random.Range(-80f, 0f), bulletSource.position.y, 0));
 			}
 			else if (powerUsed.id == PowerupData.POWERUP_ID.POWER_BURST || powerUsed.id == PowerupData.POWERUP_ID.WIND_BLADE || powerUsed.id == PowerupData.POWERUP_ID.ELECTRO_ORB || powerUsed.id == PowerupData.POWERUP_ID.CHAIN_LIGHTNING)
 			{
@@ -580,7 +580,7 @@ public class CageControls : MonoBehaviour
 		staffEffect.gameObject.SetActive(true);
 	}
 
-	private void SpawnOrbittingEllipticalProjectile(Vector3 pos)
+	private void SpawnOrbitingEllipticalProjectile(Vector3 pos)
 	{
 		GameObject go = Instantiate(Grid.prefabFactory.powerupTable.dictionary[powerUsed.id], bulletSource.position, Quaternion.identity);
 		ProjectileOrbitElliptical tempBullet = go.GetComponent<ProjectileOrbitElliptical>();
@@ -642,9 +642,9 @@ public class CageControls : MonoBehaviour
 	private void Cure()
 	{
 		// Cure clears every ailment slot and then heals 1.
-		foreach(StatusAilmentClass statusAilment in statusAilment)
+		foreach(StatusAilmentClass ailment in statusAilment)
 		{
-			statusAilment.DeactivateAilment();
+			ailment.DeactivateAilment();
 		}
 		Heal(1);
 	}
