@@ -49,7 +49,7 @@ public class FloatyTextManager : MonoBehaviour {
 		
 		floatyText.GetComponentInChildren<Text>().text = "+" + value.ToString();
 		// iconList entry 0 is the health icon, matching ICONS.HEALTH.
-		floatyText.GetComponentInChildren<Image>().sprite = iconList[0];
+		floatyText.GetComponentInChildren<Image>().sprite = iconList[(int)ICONS.HEALTH];
 	}
 	
 	public void ShowRestock(int value, Vector3 position)
@@ -59,7 +59,7 @@ public class FloatyTextManager : MonoBehaviour {
 		
 		floatyText.GetComponentInChildren<Text>().text = "+" + value.ToString();
 		// iconList entry 1 is the supply icon, matching ICONS.SUPPLY.
-		floatyText.GetComponentInChildren<Image>().sprite = iconList[1];
+		floatyText.GetComponentInChildren<Image>().sprite = iconList[(int)ICONS.SUPPLY];
 	}
 	
 	public void ShowFloatyTextWithIcon(string text, Vector3 position, ICONS icon)
