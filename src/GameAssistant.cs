@@ -24,7 +24,7 @@ public class GameAssistant : MonoBehaviour
 	public bool tutorialEnabled = false;
 	public bool enableTutorialSaving = false;
 	
-	const float MAGIC_NUMBER = 0.5f;
+	const float SPOTLIGHT_EXTENT_SCALE = 0.5f;
 
 	/// <summary>
 	/// Game-supplied hooks. Tutorial checks each for null and logs an error when one is not set.
@@ -132,13 +132,13 @@ public class GameAssistant : MonoBehaviour
 		{	
 			center = Camera.main.WorldToScreenPoint(collider.bounds.center);
 			Vector3 ext = Camera.main.WorldToScreenPoint(collider.bounds.max) - center;
-			finalExtents = new Vector2(ext.x * MAGIC_NUMBER, ext.y * MAGIC_NUMBER);
+			finalExtents = new Vector2(ext.x * SPOTLIGHT_EXTENT_SCALE, ext.y * SPOTLIGHT_EXTENT_SCALE);
 		}
 		else if (collider3D != null)
 		{	
 			center = Camera.main.WorldToScreenPoint(collider3D.bounds.center);
 			Vector3 ext = Camera.main.WorldToScreenPoint(collider3D.bounds.max) - center;
-			finalExtents = new Vector2(ext.x * MAGIC_NUMBER, ext.y * MAGIC_NUMBER);
+			finalExtents = new Vector2(ext.x * SPOTLIGHT_EXTENT_SCALE, ext.y * SPOTLIGHT_EXTENT_SCALE);
 		}
 		else if (rect != null)
 		{
@@ -150,7 +150,7 @@ public class GameAssistant : MonoBehaviour
 		{
 			center = Camera.main.WorldToScreenPoint(target.transform.position);
 			Vector3 s = Camera.main.WorldToScreenPoint(sprite.bounds.max) - Camera.main.WorldToScreenPoint(sprite.bounds.min);
-			finalExtents = new Vector2(s.x * MAGIC_NUMBER, s.y * MAGIC_NUMBER);
+			finalExtents = new Vector2(s.x * SPOTLIGHT_EXTENT_SCALE, s.y * SPOTLIGHT_EXTENT_SCALE);
 		}
 		else
 		{
