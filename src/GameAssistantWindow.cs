@@ -57,7 +57,7 @@ public class GameAssistantWindow : MonoBehaviour
 	/// An empty message hides this object instead of showing text. Taps are ignored for 1 s after
 	/// showing so the window is not dismissed by accident.
 	/// </summary>
-	public void Show(string header, string message, Action callback, TutorialData.Position position, bool hasNextIcon, Sprite p,
+	public void Show(string header, string message, Action callback, TutorialData.Position position, bool hasNextIcon, Sprite speakerSprite,
 	                 bool setParent = true, Action skip = null)
 	{
 		if (message.Length > 0)
@@ -75,10 +75,10 @@ public class GameAssistantWindow : MonoBehaviour
 			}
 			this.parentCallback = callback;
 			this.skipCallback = skip;
-			if (p != null)
+			if (speakerSprite != null)
 			{
 				this.speakerImage.gameObject.SetActive(true);
-				this.speakerImage.sprite = p;
+				this.speakerImage.sprite = speakerSprite;
 			}
 			else
 			{
