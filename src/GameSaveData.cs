@@ -19,7 +19,7 @@ public class GameSaveData
         {
             string buffer = string.Empty;
 
-            buffer += length.ToString().PadLeft(3, DATA_LENGTH_DEFAULT_CHAR);
+            buffer += length.ToString().PadLeft(DATA_LENGTH_DIGITS, DATA_LENGTH_DEFAULT_CHAR);
             buffer += value;
 
             return buffer;
