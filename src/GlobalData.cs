@@ -15,10 +15,10 @@ public class GlobalData
     #endregion 
 
     /* Mapid is saved also for leaderboard query */
-    public static void SelectMapId(MapTable.MAP_ID g)
+    public static void SelectMapId(MapTable.MAP_ID mapId)
     {
-        selectedMapId = g;
-        GlobalData.PlayerStats.mapId = g;
+        selectedMapId = mapId;
+        GlobalData.PlayerStats.mapId = mapId;
     }
 
     public static MapTable.MAP_ID GetSelectedMapId()
