@@ -584,7 +584,7 @@ public class GlobalData
 
         public static void SaveToData()
         {
-            int nPayload = (int) 1; // Single list contents
+            int nPayload = 1; // Single list contents
             string unpackData = string.Empty;
 
             gameSaveData.dataBlock[(int) GameSaveData.DataBlockId.UPGRADE_CARD_INVENTORY].Initialize(nPayload);
@@ -729,7 +729,7 @@ public class GlobalData
 
         public static void SaveToData()
         {
-            int nPayload = (int) 1; // Single list contents
+            int nPayload = 1; // Single list contents
             string unpackData = string.Empty;
 
             gameSaveData.dataBlock[(int) GameSaveData.DataBlockId.ACTIVE_UPGRADES].Initialize(nPayload);
@@ -793,7 +793,7 @@ public class GlobalData
 
         public static void SaveToData()
         {
-            int nPayload = (int) 2; // List contents and equipped skin
+            int nPayload = 2; // List contents and equipped skin
             string unpackData = string.Empty;
 
             gameSaveData.dataBlock[(int) GameSaveData.DataBlockId.CART_SKINS].Initialize(nPayload);
