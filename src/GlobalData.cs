@@ -321,9 +321,7 @@ public class GlobalData
             life = gameSaveData.dataBlock[(int) GameSaveData.DataBlockId.PLAYER_STATS].getFloatEntry((int) Type.LIFE);
             stock = gameSaveData.dataBlock[(int) GameSaveData.DataBlockId.PLAYER_STATS].getFloatEntry((int) Type.STOCK);
 
-            int mapidcache;
-            mapidcache = gameSaveData.dataBlock[(int) GameSaveData.DataBlockId.PLAYER_STATS].getIntEntry((int) Type.MAP_ID);
-            mapId = (MapTable.MAP_ID) mapidcache;
+            mapId = (MapTable.MAP_ID) gameSaveData.dataBlock[(int) GameSaveData.DataBlockId.PLAYER_STATS].getIntEntry((int) Type.MAP_ID);
 
             /* Mapid is saved also for leaderboard query */
             GlobalData.SelectMapId(mapId);
@@ -356,8 +354,7 @@ public class GlobalData
             gameSaveData.dataBlock[(int) GameSaveData.DataBlockId.PLAYER_STATS].setEntry((int) Type.LIFE, life.ToString());
             gameSaveData.dataBlock[(int) GameSaveData.DataBlockId.PLAYER_STATS].setEntry((int) Type.STOCK, stock.ToString());
 
-            int mapidcache = (int) mapId;
-            gameSaveData.dataBlock[(int) GameSaveData.DataBlockId.PLAYER_STATS].setEntry((int) Type.MAP_ID, mapidcache.ToString());
+            gameSaveData.dataBlock[(int) GameSaveData.DataBlockId.PLAYER_STATS].setEntry((int) Type.MAP_ID, ((int)mapId).ToString());
 
             gameSaveData.dataBlock[(int) GameSaveData.DataBlockId.PLAYER_STATS].setEntry((int) Type.WAVE, currentWave.ToString());
             gameSaveData.dataBlock[(int) GameSaveData.DataBlockId.PLAYER_STATS].setEntry((int) Type.SCORE, score.ToString());
@@ -1124,8 +1121,7 @@ public class GlobalData
         {
             SetVolume(PlayerPrefs.GetFloat(KEY_VOLUME, 1.0f));
 
-            int cache = PlayerPrefs.GetInt(KEY_CONTROL_SCHEME, 1);
-            SetControlScheme((CONTROL_SCHEME)cache);
+            SetControlScheme((CONTROL_SCHEME)PlayerPrefs.GetInt(KEY_CONTROL_SCHEME, 1));
         }
 
         public static void SaveToData()
