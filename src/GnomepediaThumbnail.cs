@@ -179,7 +179,7 @@ public class GnomepediaThumbnail : Selectable, IBeginDragHandler, IDragHandler, 
 
     #region IDeselectHandler implementation
 
-    public override void OnDeselect(BaseEventData data)
+    public override void OnDeselect(BaseEventData eventData)
     {
         animator.SetTrigger(MECANIM_IDLE);
     }
