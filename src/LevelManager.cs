@@ -287,8 +287,7 @@ public class LevelManager : MonoBehaviour
 				{
 					startGame = true;
 						audioSource.volume = 0.10f;
-					// Cast is a no-op: Tick is already a float.
-					waitStart = (float)Tick;
+					waitStart = Tick;
 					CurrentPhase = Phase.FIRST_WAIT;
 
 						Grid.tutorialControl.Hide();
@@ -407,7 +406,7 @@ public class LevelManager : MonoBehaviour
 				case Phase.GO:
 				Instantiate(prefabBitmapTextGo, Vector3.zero, Quaternion.identity);
 
-				waitStart = (float)Tick;
+				waitStart = Tick;
 				SessionStarted = true;
 
 				CurrentPhase = Phase.PLAY;
@@ -790,7 +789,7 @@ public class LevelManager : MonoBehaviour
 
 	void StartWaitPhase(float wt, Phase nextPhase)
 	{
-		waitStart = (float)Tick;
+		waitStart = Tick;
 		waitTime = wt;
 		queuePhase = nextPhase;
 		CurrentPhase = Phase.WAIT;
