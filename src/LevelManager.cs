@@ -787,10 +787,10 @@ public class LevelManager : MonoBehaviour
 		enemyCountBar.fillAmount = (float)remainingEnemyCount / (float)enemyCountTotal; 
 	}
 
-	void StartWaitPhase(float wt, Phase nextPhase)
+	void StartWaitPhase(float duration, Phase nextPhase)
 	{
 		waitStart = Tick;
-		waitTime = wt;
+		waitTime = duration;
 		queuePhase = nextPhase;
 		CurrentPhase = Phase.WAIT;
 	}
