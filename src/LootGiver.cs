@@ -18,11 +18,11 @@ public class LootGiver : MonoBehaviour
 
 	}
 
-	public void SetLootTable(List<EnemyData.LootTable> l)
+	public void SetLootTable(List<EnemyData.LootTable> table)
 	{
 		// Copies the list so later changes to the caller's list do not affect a drop sequence
 		// already running.
-		lootTable = new List<EnemyData.LootTable>(l);
+		lootTable = new List<EnemyData.LootTable>(table);
 		StartCoroutine(GiveLoot());
 	}
 
@@ -33,12 +33,12 @@ public class LootGiver : MonoBehaviour
 	IEnumerator GiveLoot()
 	{
 		FloatyTextManager.ICONS icon = FloatyTextManager.ICONS.COINS;
-		foreach (EnemyData.LootTable l in lootTable)
+		foreach (EnemyData.LootTable loot in lootTable)
 		{
 			// The multiplied chance is capped at 1 so a high multiplier cannot go past a sure
 			// drop. The amount is cast to int, which drops the fraction: 3 times 1.5 gives 4.
-			float chance = l.chance * GameConstants.DROP_RATE_MULTIPLIER;
-			int amount = (int)((float)l.amount * GameConstants.DROP_QUANTITY_MULTIPLIER);
+			float chance = loot.chance * GameConstants.DROP_RATE_MULTIPLIER;
+			int amount = (int)((float)loot.amount * GameConstants.DROP_QUANTITY_MULTIPLIER);
 
 			if (chance > 1f)
 			{
@@ -49,7 +49,7 @@ public class LootGiver : MonoBehaviour
 			// drop when the roll is exactly 0.
 			if (Random.Range(0f, 1f) <= chance)
 			{
-				switch (l.item)
+				switch (loot.item)
 				{
 					case GlobalData.Currencies.Type.GOLD:
 						icon = FloatyTextManager.ICONS.COINS;
@@ -64,7 +64,7 @@ public class LootGiver : MonoBehaviour
 						icon = FloatyTextManager.ICONS.SUPPLY_KIT;
 						break;
 				}
-				GlobalData.Currencies.AddCurrency(l.item, amount);
+				GlobalData.Currencies.AddCurrency(loot.item, amount);
 				SoundManager.PlaySfx(SoundManager.SfxIndex.PICKUP, 0.5f);
 				Grid.floatyTextManager.ShowFloatyTextWithIcon("+" + amount, transform.position, icon);
 				yield return new WaitForSeconds(0.45f);
