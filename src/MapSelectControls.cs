@@ -85,7 +85,7 @@ public class MapSelectControls : MonoBehaviour
         {
             selectionIndex = 0;
         }
-        LoadMapDetails(mapThumbnailList[(int)selectionIndex]);
+        LoadMapDetails(mapThumbnailList[selectionIndex]);
         SoundManager.PlaySfx(SoundManager.SfxIndex.CURSOR1);
     }
 
@@ -99,7 +99,7 @@ public class MapSelectControls : MonoBehaviour
         {
             selectionIndex = mapCount - 1;
         }
-        LoadMapDetails(mapThumbnailList[(int)selectionIndex]);
+        LoadMapDetails(mapThumbnailList[selectionIndex]);
         SoundManager.PlaySfx(SoundManager.SfxIndex.CURSOR1);
     }
 
@@ -109,7 +109,7 @@ public class MapSelectControls : MonoBehaviour
     /// </summary>
     public void OnClick_ConfirmMap()
     {
-        MapThumbnail selectedMap = mapThumbnailList[(int)selectionIndex];
+        MapThumbnail selectedMap = mapThumbnailList[selectionIndex];
         SoundManager.PlaySfx(SoundManager.SfxIndex.CURSOR2);
 
         if (!selectedMap.IsLocked)
@@ -196,20 +196,20 @@ public class MapSelectControls : MonoBehaviour
                             if (v == UIDialogBox.VALUE.POSITIVE)
                             {
                                 //Check if player has enough funds.
-                                if (GlobalData.Currencies.GetCurrency(GlobalData.Currencies.Type.GOLD) >= MapTable.GetUnlockCoins(mapThumbnailList[(int)selectionIndex].mapId) &&
-                                    GlobalData.Currencies.GetCurrency(GlobalData.Currencies.Type.GEM) >= MapTable.GetUnlockGems(mapThumbnailList[(int)selectionIndex].mapId) &&
-                                    GlobalData.Currencies.GetCurrency(GlobalData.Currencies.Type.MAP_BADGE) >= MapTable.GetUnlockBadge(mapThumbnailList[(int)selectionIndex].mapId))
+                                if (GlobalData.Currencies.GetCurrency(GlobalData.Currencies.Type.GOLD) >= MapTable.GetUnlockCoins(mapThumbnailList[selectionIndex].mapId) &&
+                                    GlobalData.Currencies.GetCurrency(GlobalData.Currencies.Type.GEM) >= MapTable.GetUnlockGems(mapThumbnailList[selectionIndex].mapId) &&
+                                    GlobalData.Currencies.GetCurrency(GlobalData.Currencies.Type.MAP_BADGE) >= MapTable.GetUnlockBadge(mapThumbnailList[selectionIndex].mapId))
                                 {
                                     Debug.Log("Map unlocked!");
                                     SoundManager.PlaySfx(SoundManager.SfxIndex.CURSOR2);
 									SoundManager.PlaySfx(SoundManager.SfxIndex.HEAL);
-                                    GlobalData.Currencies.DeductCurrency(GlobalData.Currencies.Type.GOLD, MapTable.GetUnlockCoins(mapThumbnailList[(int)selectionIndex].mapId));
-                                    GlobalData.Currencies.DeductCurrency(GlobalData.Currencies.Type.GEM, MapTable.GetUnlockGems(mapThumbnailList[(int)selectionIndex].mapId));
-                                    GlobalData.Currencies.DeductCurrency(GlobalData.Currencies.Type.MAP_BADGE, MapTable.GetUnlockBadge(mapThumbnailList[(int)selectionIndex].mapId));
+                                    GlobalData.Currencies.DeductCurrency(GlobalData.Currencies.Type.GOLD, MapTable.GetUnlockCoins(mapThumbnailList[selectionIndex].mapId));
+                                    GlobalData.Currencies.DeductCurrency(GlobalData.Currencies.Type.GEM, MapTable.GetUnlockGems(mapThumbnailList[selectionIndex].mapId));
+                                    GlobalData.Currencies.DeductCurrency(GlobalData.Currencies.Type.MAP_BADGE, MapTable.GetUnlockBadge(mapThumbnailList[selectionIndex].mapId));
                                     // Unlock also writes the unlocked state to GlobalData.MapInfo,
                                     // so it must run before StoreToSaveData persists it.
-                                    mapThumbnailList[(int)selectionIndex].Unlock();
-                                    mapThumbnailList[(int)selectionIndex].IsSelected = false;
+                                    mapThumbnailList[selectionIndex].Unlock();
+                                    mapThumbnailList[selectionIndex].IsSelected = false;
                                     selectButtonTextPC.UpdateText("ID_CONFIRM");
                                     selectButtonTextGamepad.UpdateText("ID_CONFIRM");
                                     GlobalData.StoreToSaveData();
@@ -222,12 +222,12 @@ public class MapSelectControls : MonoBehaviour
                                     // unlock answer.
                                     dialogType = DIALOG_TYPE.INFO;
                                     Grid.dialogBox.ShowDialog(UIDialogBox.TYPE.TYPE_CLOSE, "ID_WARNING", "ID_NOT_ENOUGH_FUNDS", myCanvas);
-                                    mapThumbnailList[(int)selectionIndex].IsSelected = false;
+                                    mapThumbnailList[selectionIndex].IsSelected = false;
                                 }
                             }
                             else if (v == UIDialogBox.VALUE.NEGATIVE)
                             {
-                                mapThumbnailList[(int)selectionIndex].IsSelected = false;
+                                mapThumbnailList[selectionIndex].IsSelected = false;
                             }
                             break;
                         case DIALOG_TYPE.CHANGE_MAP :
@@ -237,7 +237,7 @@ public class MapSelectControls : MonoBehaviour
                             }
                             else if (v == UIDialogBox.VALUE.NEGATIVE)
                             {
-                                mapThumbnailList[(int)selectionIndex].IsSelected = false;
+                                mapThumbnailList[selectionIndex].IsSelected = false;
                             }
                             break;
                     }
@@ -333,7 +333,7 @@ public class MapSelectControls : MonoBehaviour
     /// </summary>
     void ConfirmChangeMap()
     {
-        if (mapThumbnailList[(int)selectionIndex].mapId != GlobalData.GetSelectedMapId())
+        if (mapThumbnailList[selectionIndex].mapId != GlobalData.GetSelectedMapId())
         {
             //Ask before resetting player stats if selection is another map
             if (GlobalData.PlayerStats.score > 0)
@@ -362,8 +362,8 @@ public class MapSelectControls : MonoBehaviour
             GlobalData.PlayerStats.ResetMapProgress(true);
         }
 
-        GlobalData.SelectMapId(mapThumbnailList[(int)selectionIndex].mapId);
-        mapThumbnailList[(int)selectionIndex].Confirm();
+        GlobalData.SelectMapId(mapThumbnailList[selectionIndex].mapId);
+        mapThumbnailList[selectionIndex].Confirm();
         SetThumbnailNavigation(false);
         myCanvas.blocksRaycasts = false;
         Invoke("OnClick_Close", 1.25f);
