@@ -23,7 +23,7 @@ public class MapTable
     //static vars
     private static TextAsset xmlData = null;
     private static XmlDocument xmlDoc = null;
-    private static DataStruct[] myStruct = null;
+    private static DataStruct[] mapSettings = null;
     public static bool initialized = false;
 
     //public
@@ -66,24 +66,24 @@ public class MapTable
 
         count = (int)(MAP_ID.COUNT);
 
-        myStruct = new DataStruct[count];
+        mapSettings = new DataStruct[count];
 
         // Each MAP_ID name must match an item id in the XML, and every property must exist, or
         // SelectSingleNode returns null and InnerText throws.
         for(int x = 0; x < count; ++x)
         {
-            myStruct[x].thumbnail        = GetPropertyValue((MAP_ID)x, "THUMBNAIL");
-            myStruct[x].name             = GetPropertyValue((MAP_ID)x, "NAME");
+            mapSettings[x].thumbnail        = GetPropertyValue((MAP_ID)x, "THUMBNAIL");
+            mapSettings[x].name             = GetPropertyValue((MAP_ID)x, "NAME");
             // Convert.ToInt32 throws on non-numeric text; an empty property also fails here.
-            myStruct[x].unlockCoins      = Convert.ToInt32(GetPropertyValue((MAP_ID)x, "UNLOCK_COINS"));
-            myStruct[x].unlockGems       = Convert.ToInt32(GetPropertyValue((MAP_ID)x, "UNLOCK_GEMS"));
-            myStruct[x].unlockBadge      = Convert.ToInt32(GetPropertyValue((MAP_ID)x, "UNLOCK_BADGE"));
-            myStruct[x].difficulty       = Convert.ToInt32(GetPropertyValue((MAP_ID)x, "DIFFICULTY"));
-            myStruct[x].rewardBadge      = Convert.ToInt32(GetPropertyValue((MAP_ID)x, "REWARD_BADGE"));
-            myStruct[x].maxWave          = Convert.ToInt32(GetPropertyValue((MAP_ID)x, "MAX_WAVE"));
-            myStruct[x].offensiveSpawn   = Convert.ToInt32(GetPropertyValue((MAP_ID)x, "OFFENSIVE_SPAWN"));
-            myStruct[x].defensiveSpawn   = Convert.ToInt32(GetPropertyValue((MAP_ID)x, "DEFENSIVE_SPAWN"));
-            myStruct[x].description      = GetPropertyValue((MAP_ID)x, "DESCRIPTION");
+            mapSettings[x].unlockCoins      = Convert.ToInt32(GetPropertyValue((MAP_ID)x, "UNLOCK_COINS"));
+            mapSettings[x].unlockGems       = Convert.ToInt32(GetPropertyValue((MAP_ID)x, "UNLOCK_GEMS"));
+            mapSettings[x].unlockBadge      = Convert.ToInt32(GetPropertyValue((MAP_ID)x, "UNLOCK_BADGE"));
+            mapSettings[x].difficulty       = Convert.ToInt32(GetPropertyValue((MAP_ID)x, "DIFFICULTY"));
+            mapSettings[x].rewardBadge      = Convert.ToInt32(GetPropertyValue((MAP_ID)x, "REWARD_BADGE"));
+            mapSettings[x].maxWave          = Convert.ToInt32(GetPropertyValue((MAP_ID)x, "MAX_WAVE"));
+            mapSettings[x].offensiveSpawn   = Convert.ToInt32(GetPropertyValue((MAP_ID)x, "OFFENSIVE_SPAWN"));
+            mapSettings[x].defensiveSpawn   = Convert.ToInt32(GetPropertyValue((MAP_ID)x, "DEFENSIVE_SPAWN"));
+            mapSettings[x].description      = GetPropertyValue((MAP_ID)x, "DESCRIPTION");
         }
 
 
@@ -95,60 +95,60 @@ public class MapTable
     /// </summary>
     public static int GetOffensiveSpawnChance(MAP_ID id)
     {
-        int value = myStruct[(int)id].offensiveSpawn;
+        int value = mapSettings[(int)id].offensiveSpawn;
         return value;
     }
 
     public static int GetDefensiveSpawnChance(MAP_ID id)
     {
-        int value = myStruct[(int)id].defensiveSpawn;
+        int value = mapSettings[(int)id].defensiveSpawn;
         return value;
     }
 
     public static string GetDescription(MAP_ID id)
     {
-        string value = myStruct[(int)id].description;
+        string value = mapSettings[(int)id].description;
         return value;
     }
 
     public static string GetThumbnailName(MAP_ID id)
     {
-        string value = myStruct[(int)id].thumbnail;
+        string value = mapSettings[(int)id].thumbnail;
         return value;
     }
     public static string GetName(MAP_ID id)
     {
-        string value = myStruct[(int)id].name;
+        string value = mapSettings[(int)id].name;
         return value;
     }
     public static int GetUnlockCoins(MAP_ID id)
     {
-        int value = myStruct[(int)id].unlockCoins;
+        int value = mapSettings[(int)id].unlockCoins;
         return value;
     }
     public static int GetUnlockGems(MAP_ID id)
     {
-        int value = myStruct[(int)id].unlockGems;
+        int value = mapSettings[(int)id].unlockGems;
         return value;
     }
     public static int GetUnlockBadge(MAP_ID id)
     {
-        int value = myStruct[(int)id].unlockBadge;
+        int value = mapSettings[(int)id].unlockBadge;
         return value;
     }
     public static int GetDifficulty(MAP_ID id)
     {
-        int value = myStruct[(int)id].difficulty;
+        int value = mapSettings[(int)id].difficulty;
         return value;
     }
     public static int GetRewardBadge(MAP_ID id)
     {
-        int value = myStruct[(int)id].rewardBadge;
+        int value = mapSettings[(int)id].rewardBadge;
         return value;
     }
     public static int GetMaxWave(MAP_ID id)
     {
-        int value = myStruct[(int)id].maxWave;
+        int value = mapSettings[(int)id].maxWave;
         return value;
     }
 
