@@ -95,61 +95,50 @@ public class MapTable
     /// </summary>
     public static int GetOffensiveSpawnChance(MAP_ID id)
     {
-        int value = mapSettings[(int)id].offensiveSpawn;
-        return value;
+        return mapSettings[(int)id].offensiveSpawn;
     }
 
     public static int GetDefensiveSpawnChance(MAP_ID id)
     {
-        int value = mapSettings[(int)id].defensiveSpawn;
-        return value;
+        return mapSettings[(int)id].defensiveSpawn;
     }
 
     public static string GetDescription(MAP_ID id)
     {
-        string value = mapSettings[(int)id].description;
-        return value;
+        return mapSettings[(int)id].description;
     }
 
     public static string GetThumbnailName(MAP_ID id)
     {
-        string value = mapSettings[(int)id].thumbnail;
-        return value;
+        return mapSettings[(int)id].thumbnail;
     }
     public static string GetName(MAP_ID id)
     {
-        string value = mapSettings[(int)id].name;
-        return value;
+        return mapSettings[(int)id].name;
     }
     public static int GetUnlockCoins(MAP_ID id)
     {
-        int value = mapSettings[(int)id].unlockCoins;
-        return value;
+        return mapSettings[(int)id].unlockCoins;
     }
     public static int GetUnlockGems(MAP_ID id)
     {
-        int value = mapSettings[(int)id].unlockGems;
-        return value;
+        return mapSettings[(int)id].unlockGems;
     }
     public static int GetUnlockBadge(MAP_ID id)
     {
-        int value = mapSettings[(int)id].unlockBadge;
-        return value;
+        return mapSettings[(int)id].unlockBadge;
     }
     public static int GetDifficulty(MAP_ID id)
     {
-        int value = mapSettings[(int)id].difficulty;
-        return value;
+        return mapSettings[(int)id].difficulty;
     }
     public static int GetRewardBadge(MAP_ID id)
     {
-        int value = mapSettings[(int)id].rewardBadge;
-        return value;
+        return mapSettings[(int)id].rewardBadge;
     }
     public static int GetMaxWave(MAP_ID id)
     {
-        int value = mapSettings[(int)id].maxWave;
-        return value;
+        return mapSettings[(int)id].maxWave;
     }
 
 
@@ -161,8 +150,7 @@ public class MapTable
             return "0";
 
         // Both ids are spliced into the XPath, so they must not contain a quote.
-        string value = xmlDoc.SelectSingleNode("database/item[@id='"+id.ToString()+"']/property[@id='"+propertyId+"']").InnerText;
-        return value;
+        return xmlDoc.SelectSingleNode("database/item[@id='"+id.ToString()+"']/property[@id='"+propertyId+"']").InnerText;
  
     }
 
