@@ -287,8 +287,7 @@ public class LevelManager : MonoBehaviour
 				{
 					startGame = true;
 						audioSource.volume = 0.10f;
-					// Cast is a no-op: Tick is already a float.
-					waitStart = (float)Tick;
+					waitStart = Tick;
 					CurrentPhase = Phase.FIRST_WAIT;
 
 						Grid.tutorialControl.Hide();
@@ -407,7 +406,7 @@ public class LevelManager : MonoBehaviour
 				case Phase.GO:
 				Instantiate(prefabBitmapTextGo, Vector3.zero, Quaternion.identity);
 
-				waitStart = (float)Tick;
+				waitStart = Tick;
 				SessionStarted = true;
 
 				CurrentPhase = Phase.PLAY;
@@ -788,10 +787,10 @@ public class LevelManager : MonoBehaviour
 		enemyCountBar.fillAmount = (float)remainingEnemyCount / (float)enemyCountTotal; 
 	}
 
-	void StartWaitPhase(float wt, Phase nextPhase)
+	void StartWaitPhase(float duration, Phase nextPhase)
 	{
-		waitStart = (float)Tick;
-		waitTime = wt;
+		waitStart = Tick;
+		waitTime = duration;
 		queuePhase = nextPhase;
 		CurrentPhase = Phase.WAIT;
 	}
