@@ -33,7 +33,7 @@ public class PowerUpLoadOutMenu : MonoBehaviour
         // resets, so the next press acts at once.
         if(Time.time >= inputTime)
         {
-            inputTime = Time.time + 0.15f;
+            inputTime = Time.time + GameConstants.INPUT_INTERVAL;
             float val = GameInput.GetAxis(GameConstants.AXIS_HORIZONTAL_UI);
 
             if (val <= -1)

@@ -62,7 +62,7 @@ public class PowerUpMenu : MonoBehaviour
 			if(Time.time >= inputTime)
 			{
 				// Throttles input to one accepted press every 0.15 seconds.
-				inputTime = Time.time + 0.15f;
+				inputTime = Time.time + GameConstants.INPUT_INTERVAL;
 
 				if(GameInput.GetButtonDown(GameConstants.AXIS_GAMEPAD_LB))
 				{	
