@@ -27,7 +27,7 @@ public class PowerUpDetails : MonoBehaviour
     [SerializeField]
     private Transform unlockButton;
 
-    private PowerupData temp;
+    private PowerupData powerUpData;
 
     public bool IsLocked { get; set; }
 
@@ -51,17 +51,17 @@ public class PowerUpDetails : MonoBehaviour
             return;
         }
 
-        temp = Grid.dataFactory.FindPowerUpbyId(id);
+        powerUpData = Grid.dataFactory.FindPowerUpbyId(id);
         // IsLocked is public so other code can read the state that the buttons were just set from.
-        IsLocked = GlobalData.PowerUpInventory.IsPowerupLocked(temp.type, id);
+        IsLocked = GlobalData.PowerUpInventory.IsPowerupLocked(powerUpData.type, id);
         lockedIcon.gameObject.SetActive(IsLocked);
 
-        costText.text = temp.coinCost.ToString();
-        chargesText.text = temp.charges.ToString();
-        cooldownText.text = temp.cooldown.ToString();
-        powerUpName.text = temp.powerUpName;
-        description.text = StringTable.StringById(temp.descriptionID);
-        icon.sprite = temp.thumbnail;
+        costText.text = powerUpData.coinCost.ToString();
+        chargesText.text = powerUpData.charges.ToString();
+        cooldownText.text = powerUpData.cooldown.ToString();
+        powerUpName.text = powerUpData.powerUpName;
+        description.text = StringTable.StringById(powerUpData.descriptionID);
+        icon.sprite = powerUpData.thumbnail;
 
         unlockButton.gameObject.SetActive(IsLocked);
         assignButton.gameObject.SetActive(!IsLocked);
