@@ -132,12 +132,12 @@ public class PowerUp : MonoBehaviour {
             return;
         }
 
-        Projectile temp = other.gameObject.GetComponentInParent<Projectile>();
-        if (temp != null)
+        Projectile projectile = other.gameObject.GetComponentInParent<Projectile>();
+        if (projectile != null)
         {
             // Only enemy shots cycle the power-up. The player's own shots pass through without
             // effect.
-            if (temp.owner == GameConstants.Owner.ENEMY)
+            if (projectile.owner == GameConstants.Owner.ENEMY)
             {
                 animator.SetTrigger(ANIM_STRING_HIT);
                 SoundManager.PlaySfx(SoundManager.SfxIndex.ABSORB,audioSource);
