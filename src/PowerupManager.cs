@@ -100,12 +100,12 @@ public class PowerupManager : MonoBehaviour
 			// One roll per elapsed interval; the counter resets whether or not the drop happens.
 			if(rng<=spawnChance)
 			{
-				int x = UnityEngine.Random.Range(0,powerUpList.Count);
-				GameObject orb = Instantiate(Grid.prefabFactory.powerUpDrop,transform.position,Quaternion.identity) as GameObject;
-				PowerUp power = orb.GetComponent<PowerUp>();
+				int index = UnityEngine.Random.Range(0,powerUpList.Count);
+				GameObject drop = Instantiate(Grid.prefabFactory.powerUpDrop,transform.position,Quaternion.identity) as GameObject;
+				PowerUp power = drop.GetComponent<PowerUp>();
 				power.parent = GetComponent<PowerupManager>();
 				// The drop stores an index into this manager's list, not the data itself.
-				power.powerUpDataIndex = x;
+				power.powerUpDataIndex = index;
 
 				if(tutorial != null)
 				{
