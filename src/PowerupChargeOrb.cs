@@ -32,8 +32,7 @@ public class PowerupChargeOrb : MonoBehaviour
 	
 	void Start () 
 	{
-		GameObject t = GameObject.Find("panel_power_t2");
-        powerPanel = t.GetComponent<UIPowerPanel>();
+        powerPanel = GameObject.Find("panel_power_t2").GetComponent<UIPowerPanel>();
 
         trail = GetComponent<TrailRenderer>();
 
@@ -77,8 +76,7 @@ public class PowerupChargeOrb : MonoBehaviour
            	{
 				state = State.PhaseThree;
 				// The UI target is looked up only once, when the pause ends.
-				GameObject go = GameObject.Find(targetUIName);
-				targetUI = go.transform;
+				targetUI = GameObject.Find(targetUIName).transform;
 	           	targetPosition =  targetUI.position;
 
 	           	Debug.Log("Target position of " + targetUIName + ": " + targetPosition);
