@@ -362,8 +362,7 @@ public class StringTable : Enumeration {
 		if (initialized == false)
 			Initialize();
 
-		var str = xmlDoc.SelectSingleNode("localized/string[@id='" + id + "']/text[@lang='" + activeLanguage + "']").InnerText;
-		return str;
+		return xmlDoc.SelectSingleNode("localized/string[@id='" + id + "']/text[@lang='" + activeLanguage + "']").InnerText;
 	}
 
 	/// <summary>
