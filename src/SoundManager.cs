@@ -155,23 +155,23 @@ public class SoundManager {
     /// </summary>
     public static void PlaySfx(SfxIndex index, float volume =0.5f)
     {
-        bool ret =false;
-        float oldVal = 0;
+        bool timeScaleChanged =false;
+        float oldTimeScale = 0;
 
         if (Sfx(index) != null && Audio)
         {
             //restore the time scale back to 1
             if (Time.timeScale != 1.0f)
             {
-                oldVal = Time.timeScale;
+                oldTimeScale = Time.timeScale;
                 Time.timeScale = 1.0f;
-                ret = true;
+                timeScaleChanged = true;
             }
             AudioSource.PlayClipAtPoint(Sfx(index), Camera.main.transform.position, volume);
 
             //revert timescale to the original value
-            if(ret)
-                Time.timeScale = oldVal;
+            if(timeScaleChanged)
+                Time.timeScale = oldTimeScale;
         }
     }
 
