@@ -13,9 +13,9 @@ public class StatusAilmentClass
     private float timeRemaining;
     private GameObject indicator;
 
-    public StatusAilmentClass(GameObject i)
+    public StatusAilmentClass(GameObject indicatorObject)
     {
-        indicator = i;
+        indicator = indicatorObject;
         isActive = false;
     }
 
