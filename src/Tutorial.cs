@@ -160,20 +160,20 @@ public class Tutorial : MonoBehaviour
 			return false;
 		}
 
-		int e = INACTIVE;
+		int entryIndex = INACTIVE;
 
 		for (int i = 0; i < this.tutorialData.Length; i++)
 		{
 			if (this.tutorialData[i].ID.Equals(entry))
 			{
-				e = i;
+				entryIndex = i;
 				break;
 			}
 		}
 
-		if (e > INACTIVE)
+		if (entryIndex > INACTIVE)
 		{
-			this.activeEntry = e;
+			this.activeEntry = entryIndex;
 			Debug.Log("Show tutorial: " + this.tutorialData[this.activeEntry].ID);
 			StartCoroutine("WaitForAssistantAvailability", delay);
 		}
@@ -229,9 +229,9 @@ public class Tutorial : MonoBehaviour
 
 	public void LoadTutorialGroup(TutorialGroup id)
 	{
-		int mask = (int) id;
+		int bit = (int) id;
 		// Enabled while the group's bit is clear; e.g. group 3 checks bit value 8.
-		this.enabled = (Tutorial.saveState & (1 << mask)) == 0;
+		this.enabled = (Tutorial.saveState & (1 << bit)) == 0;
 		Debug.Log("Tutorial Group " + id + " enabled: " + this.enabled);
 	}
 
@@ -244,8 +244,8 @@ public class Tutorial : MonoBehaviour
 		this.finished = true;
 		// The group is over, so a repeated Notify finds no active entry.
 		this.activeEntry = INACTIVE;
-		int mask = (int) id;
-		Tutorial.saveState |= (1 << mask);
+		int bit = (int) id;
+		Tutorial.saveState |= (1 << bit);
 		Tutorial.inProgress = false;
 
 		if (!Grid.gameAssistant.enableTutorialSaving)
