@@ -76,9 +76,9 @@ public class UILevelSummaryWindow : MonoBehaviour {
 	/// One cell per enemyType; later enemies of the same type only raise that cell's total.
 	/// </summary>
 	public void RegisterEnemy(Enemy e) {
-		int eCount = FindEnemyInList(e);
+		int cellIndex = FindEnemyInList(e);
 
-		if(eCount < 0)
+		if(cellIndex < 0)
 		{
 			GameObject go = Instantiate(enemyCellPrefab, cellContainer) as GameObject;
 			UISummaryEnemyCell newEnemyCell = go.GetComponent<UISummaryEnemyCell>();
@@ -91,7 +91,7 @@ public class UILevelSummaryWindow : MonoBehaviour {
 		}
 		else
 		{
-			enemyCellList[eCount].IncrementTotal();
+			enemyCellList[cellIndex].IncrementTotal();
 		}
 
 		grandTotalEnemy++;
@@ -102,11 +102,11 @@ public class UILevelSummaryWindow : MonoBehaviour {
 	/// falls below grandTotalEnemyShot.
 	/// </summary>
 	public void AddEnemyToCount(Enemy e) {
-		int eCount = FindEnemyInList(e);
+		int cellIndex = FindEnemyInList(e);
 
-		if(eCount >= 0)
+		if(cellIndex >= 0)
 		{
-			enemyCellList[eCount].IncrementCount();
+			enemyCellList[cellIndex].IncrementCount();
 			grandTotalEnemyShot++;
 		}
 		else
@@ -121,18 +121,18 @@ public class UILevelSummaryWindow : MonoBehaviour {
 	/// </summary>
 	int FindEnemyInList(Enemy e)
 	{
-		int eCount = -1;
+		int cellIndex = -1;
 		for (int i = 0; i < enemyCellList.Count; i++)
 		{
 			UISummaryEnemyCell enemyCell = enemyCellList[i];
 			if (enemyCell.enemyType == e.properties.enemyType)
 			{
-				eCount = i;
+				cellIndex = i;
 				break;
 			}
 		}
 
-		return eCount;
+		return cellIndex;
 	}
 
 	void Awake()
