@@ -80,7 +80,7 @@ public class UILevelSummaryWindow : MonoBehaviour {
 
 		if(cellIndex < 0)
 		{
-			GameObject go = Instantiate(enemyCellPrefab, cellContainer) as GameObject;
+			GameObject go = Instantiate(enemyCellPrefab, cellContainer);
 			UISummaryEnemyCell newEnemyCell = go.GetComponent<UISummaryEnemyCell>();
 			newEnemyCell.icon = e.properties.icon;
 			newEnemyCell.IncrementTotal();
@@ -180,7 +180,7 @@ public class UILevelSummaryWindow : MonoBehaviour {
 				{
 					stars [starBurstIndex].SetBool (TAG_FILL, true);
 
-					GameObject expl = Instantiate (prefabParticleStar) as GameObject;
+					GameObject expl = Instantiate (prefabParticleStar);
 					expl.transform.position = Camera.main.ScreenToWorldPoint(stars[starBurstIndex].transform.position);
 
 
