@@ -13,9 +13,9 @@ public class UIPowerPanel : MonoBehaviour {
         return activePower;
     }
 
-	public void SetActivePower(int set)
+	public void SetActivePower(int slot)
 	{
-		activePower = set;
+		activePower = slot;
 		refreshHighlight = true;
 	}
 
