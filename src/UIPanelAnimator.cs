@@ -43,7 +43,7 @@ public class UIPanelAnimator : MonoBehaviour {
 
 	private bool invisibilityCheck;
 	private Transform myTransform;
-	private Animator myanimator;
+	private Animator myAnimator;
 	private AnimatorStateInfo aInfo;
 
 	#region Properties
@@ -53,7 +53,7 @@ public class UIPanelAnimator : MonoBehaviour {
 	/// </summary>
 	public bool IsIdle { 
 		get { 
-			aInfo = myanimator.GetCurrentAnimatorStateInfo(0);
+			aInfo = myAnimator.GetCurrentAnimatorStateInfo(0);
 			return aInfo.IsName(StartAnimation.Visible.ToString().ToLower());
 		} 
 	}
@@ -61,7 +61,7 @@ public class UIPanelAnimator : MonoBehaviour {
 
 	void Awake() {
 		myTransform = GetComponent<Transform>();
-		myanimator = GetComponent<Animator>();
+		myAnimator = GetComponent<Animator>();
 	}
 
 	/// <summary>
@@ -70,7 +70,7 @@ public class UIPanelAnimator : MonoBehaviour {
 	/// </summary>
 	void Update() {
 		if (invisibilityCheck) {
-			aInfo = myanimator.GetCurrentAnimatorStateInfo(0);
+			aInfo = myAnimator.GetCurrentAnimatorStateInfo(0);
 
 			if (aInfo.IsName(StartAnimation.Invisible.ToString().ToLower())) {
 				if (canvasOverlay != null) {
@@ -95,7 +95,7 @@ public class UIPanelAnimator : MonoBehaviour {
 			canvasOverlay.enabled = true;
 		}
 
-		myanimator.SetTrigger(entryAnimation.ToString());
+		myAnimator.SetTrigger(entryAnimation.ToString());
 
 		// Gives controller focus to this object when the panel opens.
 		if (firstSelectedObject != null) {
@@ -104,7 +104,7 @@ public class UIPanelAnimator : MonoBehaviour {
 	}
 
 	public void Hide() {
-		myanimator.SetTrigger(exitAnimation.ToString());
+		myAnimator.SetTrigger(exitAnimation.ToString());
 		invisibilityCheck = true;
 	}
 
