@@ -72,7 +72,7 @@ public class UIList : MonoBehaviour {
     protected virtual void Update() {
   		if (CanListenToInput) {
             if (Time.time >= inputTime) {
-                inputTime = Time.time + 0.15f;
+                inputTime = Time.time + GameConstants.INPUT_INTERVAL;
                 int modifier = 1;
 
                 // Horizontal flips the sign, so a positive axis moves right on that axis while it

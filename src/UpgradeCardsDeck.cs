@@ -94,7 +94,7 @@ public class UpgradeCardsDeck : MonoBehaviour
                 if (Time.time >= inputTime)
                 {
                     bool updateCursor = false;
-                    inputTime = Time.time + 0.15f;
+                    inputTime = Time.time + GameConstants.INPUT_INTERVAL;
 
                     if (GameInput.GetButtonDown(GameConstants.AXIS_CANCEL))
                     {
