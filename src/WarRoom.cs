@@ -93,7 +93,7 @@ public class WarRoom : MonoBehaviour
 
 		// A power-up id of 0 means the slot is empty, so its icon is hidden and its charge text is
 		// left unchanged.
-		if (GlobalData.PlayerStats.powerUp[0] != 0)
+		if (GlobalData.PlayerStats.powerUp[0] != PowerupData.POWERUP_ID.NONE)
 		{
 			powerUpIcon[0].gameObject.SetActive(true);
 			powerUpIcon[0].sprite = Grid.dataFactory.FindPowerUpbyId(GlobalData.PlayerStats.powerUp[0]).icon;
@@ -104,7 +104,7 @@ public class WarRoom : MonoBehaviour
 			powerUpIcon[0].gameObject.SetActive(false);
 		}
 
-		if (GlobalData.PlayerStats.powerUp[1] != 0)
+		if (GlobalData.PlayerStats.powerUp[1] != PowerupData.POWERUP_ID.NONE)
 		{
 			powerUpIcon[1].gameObject.SetActive(true);
 			powerUpIcon[1].sprite = Grid.dataFactory.FindPowerUpbyId(GlobalData.PlayerStats.powerUp[1]).icon;
