@@ -254,8 +254,8 @@ public static class WarRoomScene
         PowerUpLoadOutMenu loadout = B.Make<PowerUpLoadOutMenu>("LoadOut", w);
         loadout.gameObject.AddComponent<Image>();
         Loc("Header", loadout.gameObject, "ID_LOAD_OUT");
-        Image[] icons = new Image[3], slots = new Image[3];
-        for (int i = 0; i < 3; i++)
+        Image[] icons = new Image[GameConstants.POWER_LOADOUT_COUNT], slots = new Image[GameConstants.POWER_LOADOUT_COUNT];
+        for (int i = 0; i < GameConstants.POWER_LOADOUT_COUNT; i++)
         {
             int slot = i;
             Button b = Btn("LoadOutSlot" + i, loadout.gameObject, null, () => loadout.SetActiveSlot(slot));
