@@ -144,9 +144,9 @@ namespace UnityEngine
     public sealed class RequireComponent : Attribute
     {
         public Type type0, type1, type2;
-        public RequireComponent(Type type) { type0 = type; }
-        public RequireComponent(Type type, Type type2) { type0 = type; type1 = type2; }
-        public RequireComponent(Type type, Type type2, Type type3) { type0 = type; type1 = type2; this.type2 = type3; }
+        public RequireComponent(Type requiredComponent) { type0 = requiredComponent; }
+        public RequireComponent(Type requiredComponent, Type requiredComponent2) { type0 = requiredComponent; type1 = requiredComponent2; }
+        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { type0 = requiredComponent; type1 = requiredComponent2; type2 = requiredComponent3; }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
