@@ -311,10 +311,10 @@ public class LevelExtrasTests
             Assert.Equal(0, Count("bullet"));
             Assert.True(ball.activeInHierarchy);
             Assert.Equal(100f, ball.GetComponent<Rigidbody2D>().velocity.y, 1);
-            Projectile rock = Throw(E.ALCHEMIST, new Vector3(-300, 0, 0), 0);
-            rock.prefabHitEffect = null;
+            Projectile potion = Throw(E.ALCHEMIST, new Vector3(-300, 0, 0), 0);
+            potion.prefabHitEffect = null;
             g.Do("wait 3");
-            Assert.False(rock.gameObject.activeInHierarchy);
+            Assert.False(potion.gameObject.activeInHierarchy);
         }
         using (TestGame g = Play(2, () => Only(E.BLUEGREEN, 1, 2)))
         {
