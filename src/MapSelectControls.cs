@@ -186,7 +186,7 @@ public class MapSelectControls : MonoBehaviour
                 }
 
                 // A TYPE_CLOSE info dialog skips this block, so dismissing it needs no handling.
-                if (Grid.dialogBox.GetType() == UIDialogBox.TYPE.TYPE_YES_NO)
+                if (Grid.dialogBox.GetDialogType() == UIDialogBox.TYPE.TYPE_YES_NO)
                 {
                     switch(dialogType)
                     {

@@ -28,7 +28,7 @@ public class Tutorial : MonoBehaviour
 		COUNT = 10,
 	}
 
-	protected bool enabled;
+	protected bool groupEnabled;
 	[SerializeField]
 	protected TutorialData[] tutorialData;
 	[SerializeField]
@@ -58,7 +58,7 @@ public class Tutorial : MonoBehaviour
 	{
 		get
 		{
-			return Grid.isAvailable && Grid.gameAssistant.tutorialEnabled && this.enabled;
+			return Grid.isAvailable && Grid.gameAssistant.tutorialEnabled && this.groupEnabled;
 		}
 	}
 
@@ -231,8 +231,8 @@ public class Tutorial : MonoBehaviour
 	{
 		int bit = (int) id;
 		// Enabled while the group's bit is clear; e.g. group 3 checks bit value 8.
-		this.enabled = (Tutorial.saveState & (1 << bit)) == 0;
-		Debug.Log("Tutorial Group " + id + " enabled: " + this.enabled);
+		this.groupEnabled = (Tutorial.saveState & (1 << bit)) == 0;
+		Debug.Log("Tutorial Group " + id + " enabled: " + this.groupEnabled);
 	}
 
 	/// <summary>
@@ -275,7 +275,7 @@ public class Tutorial : MonoBehaviour
 
 		if (tutorialEvent.param2.GetStringValue().Length > 0)
 		{
-			delay = tutorialEvent.param2.GetFLoatValue();
+			delay = tutorialEvent.param2.GetFloatValue();
 		}
 
 		if (tutorialEvent.param1.GetStringValue().Length > 0)

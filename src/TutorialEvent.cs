@@ -34,7 +34,7 @@ public class TutorialEvent
         /// <summary>
         /// Parsing uses the current culture, so the decimal separator depends on the device locale.
         /// </summary>
-        public float GetFLoatValue()
+        public float GetFloatValue()
         {
             return System.Convert.ToSingle(value);
         }

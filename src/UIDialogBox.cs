@@ -59,9 +59,9 @@ public class UIDialogBox : GridComponent
     }
 
     /// <summary>
-    /// This hides object.GetType(), so callers get the dialog TYPE rather than the runtime type.
+    /// The dialog TYPE that ShowDialog set.
     /// </summary>
-    public TYPE GetType()
+    public TYPE GetDialogType()
     {
         return type;
     }
