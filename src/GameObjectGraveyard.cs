@@ -12,7 +12,7 @@ public class GameObjectGraveyard : MonoBehaviour
     
     public GameObject CreateObject(GameObject prefab, bool immediatelyActive)
     {
-        GameObject g = (GameObject)Instantiate(prefab);
+        GameObject g = Instantiate(prefab);
         g.SetActive(immediatelyActive);
         return g;
     }

@@ -174,7 +174,7 @@ public class LevelManager : MonoBehaviour
 
 		// The selected map id is cast to an index into listBackground, so every map id needs a
 		// matching prefab entry.
-		background = (GameObject)Instantiate(Grid.prefabFactory.listBackground[(int)GlobalData.GetSelectedMapId()]);
+		background = Instantiate(Grid.prefabFactory.listBackground[(int)GlobalData.GetSelectedMapId()]);
 		background.transform.parent = transform;
 		Background b = background.GetComponent<Background>();
 		cageControls.AssignBarn(b.barn);

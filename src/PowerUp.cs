@@ -47,7 +47,7 @@ public class PowerUp : MonoBehaviour {
         powerPanel = temp.GetComponent<UIPowerPanel>();
 
         // Instantiate a parachute.
-        temp = Object.Instantiate(prefabParachute, parachuteMarker.position, Quaternion.identity) as GameObject;
+        temp = Object.Instantiate(prefabParachute, parachuteMarker.position, Quaternion.identity);
         parachute = temp.GetComponent<Parachute>();
 
         // Make parachute a child of PowerUp.

@@ -101,7 +101,7 @@ public class PowerupManager : MonoBehaviour
 			if(rng<=spawnChance)
 			{
 				int index = UnityEngine.Random.Range(0,powerUpList.Count);
-				GameObject drop = Instantiate(Grid.prefabFactory.powerUpDrop,transform.position,Quaternion.identity) as GameObject;
+				GameObject drop = Instantiate(Grid.prefabFactory.powerUpDrop,transform.position,Quaternion.identity);
 				PowerUp power = drop.GetComponent<PowerUp>();
 				power.parent = GetComponent<PowerupManager>();
 				// The drop stores an index into this manager's list, not the data itself.

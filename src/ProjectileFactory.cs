@@ -38,7 +38,7 @@ public class ProjectileFactory : MonoBehaviour
 
 	public void Spawn()
 	{
-		GameObject go = Instantiate(prefabProjectile,spawnPosition.position,Quaternion.identity) as GameObject;
+		GameObject go = Instantiate(prefabProjectile,spawnPosition.position,Quaternion.identity);
 		Projectile p = go.GetComponent<Projectile>();
 		p.owner = owner;
 	}
